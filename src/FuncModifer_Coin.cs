@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class FuncModifer_Coin : FuncModiferBase
+{
+    public override AttriType AttriType
+    {
+        get { return AttriType.CoinPtg; }
+    }
+
+    public override void Execute(object args = null)
+    {
+        base.Execute(args);
+        // The value is stored as a whole percent, so 10 becomes 0.1 before it reaches the
+        // modifier.
+        var percent = data.value / 100;
+        Modifier.ChangeCoin(percent);
+    }
+}
