@@ -851,7 +851,7 @@ public class AnimationBase : Singleton<AnimationBase>
         }
     }
 
-    public void TypeString(Text text, string content, int typespeed, Action action = null)
+    public void TypeString(Text text, string content, int typespeed = 20, Action action = null)
     {
         // A Text that is still typing is stopped and cleared first, so one Text never has two
         // typing runs writing to it.

@@ -10,7 +10,7 @@ public class EnemyMove2001Stat : EnemyStatBase
     public override void OnUpdate(Enemy en,Player player)
     {
         EnemyFlyinLine _en = en as EnemyFlyinLine;
-        if (Singleton<GameManager>.Instance.gameStat == GameManager.GameState.Gaming)
+        if (Singleton<GameManager>.Instance.gameStat == GameStat.Battle)
         {
             // Keeps a fixed rushDir and never turns toward the player.
             en.rb.velocity = _en.rushDir * en.MoveSpd;

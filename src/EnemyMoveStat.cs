@@ -10,7 +10,7 @@ public class EnemyMoveStat : EnemyStatBase
     public override void OnUpdate(Enemy en, Player player)
     {
         // Outside Gaming the enemy is held still instead of keeping its last velocity.
-        if (Singleton<GameManager>.Instance.gameStat == GameManager.GameState.Gaming)
+        if (Singleton<GameManager>.Instance.gameStat == GameStat.Battle)
         {
             dir = (player.transform.position - en.transform.position).normalized;
             en.rb.velocity = dir * en.MoveSpd;

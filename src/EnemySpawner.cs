@@ -90,7 +90,7 @@ public class EnemySpawner : MonoBehaviour
                 SetSpawnInfo();
             }
             //战斗中才执行每秒刷怪
-            if (Singleton<GameManager>.Instance.gameStat == GameManager.GameState.Gaming)
+            if (Singleton<GameManager>.Instance.gameStat == GameStat.Battle)
             {
                 // The second is counted after the wait, so the first wave fires at second 1 and
                 // seconds runs from 1 to 60.

@@ -280,7 +280,7 @@ public class Player : Entity
         if(exp>DBase.allCharLevels[Level].needEXP)
             LevelUp();
         //发送得到经验的消息监听
-        EventManager.OnSendEvent(EventInfo.OnGetEXP, null);
+        EventManager.OnSendEvent(EventCode.OnGetEXP, null);
     }
     public void LevelUp()
     {
@@ -317,7 +317,7 @@ public class Player : Entity
             eon.TakeDamage(10000f, 0);
         }
         
-        EventManager.OnSendEvent(EventInfo.ShowVfx,new VfxArgs()
+        EventManager.OnSendEvent(EventCode.ShowVfx,new VfxArgs()
         {
             pos = transform.position, vfxName = VFXName.ReviveVFx
         });

@@ -16,7 +16,7 @@ public class PlayerCtrl : MonoBehaviour
     {
         if (Singleton<GameManager>.Instance.isPause)
             return;
-        if (Singleton<GameManager>.Instance.gameStat != GameManager.GameState.Gaming)
+        if (Singleton<GameManager>.Instance.gameStat != GameStat.Battle)
             return;
         var x = _dynamicJoystick.Horizontal;
         var y = _dynamicJoystick.Vertical;;

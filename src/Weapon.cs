@@ -34,7 +34,7 @@ public abstract class Weapon
     //开火协程 每个武器可能稍微有区别
     protected virtual IEnumerator FireCo()
     {
-        while (GameManager.Instance.gameStat == GameState.InStage)
+        while (GameManager.Instance.gameStat == GameStat.Battle)
         {
             // While paused the loop waits frame by frame and the cooldown does not start.
             while (GameManager.Instance.isPause)

@@ -49,7 +49,7 @@ public class Weapon_16 : Weapon
     /// </summary>
     protected override IEnumerator FireCo()
     {
-        while (GameManager.Instance.gameStat == GameState.InStage)
+        while (GameManager.Instance.gameStat == GameStat.Battle)
         {
             while (GameManager.Instance.isPause)
             {

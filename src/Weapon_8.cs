@@ -20,7 +20,7 @@ public class Weapon_8 : Weapon
 
     protected override IEnumerator FireCo()
     {
-        while (GameManager.Instance.gameStat == GameState.InStage)
+        while (GameManager.Instance.gameStat == GameStat.Battle)
         {
             while (GameManager.Instance.isPause)
             {

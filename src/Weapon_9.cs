@@ -9,7 +9,7 @@ public class Weapon_9 : Weapon
     public override int type => 9;
 
 
-    protected override void Fire(int currentNumber, object obj)
+    protected override void Fire(int currentNumber, object obj = null)
     {
         base.Fire(currentNumber);
 
@@ -34,7 +34,7 @@ public class Weapon_9 : Weapon
 
     protected override IEnumerator FireCo()
     {
-        while (GameManager.Instance.gameStat == GameState.InStage)
+        while (GameManager.Instance.gameStat == GameStat.Battle)
         {
             while (GameManager.Instance.isPause)
             {

@@ -1,0 +1,6 @@
+//游戏大状态
+public enum GameStat
+{
+    Menu,
+    Battle
+}

@@ -1,0 +1,4 @@
+public interface IDie
+{
+    void Die();
+}

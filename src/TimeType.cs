@@ -1,0 +1,6 @@
+public enum TimeType
+{
+    Hour,
+    Minute,
+    Second
+}

@@ -1,0 +1,5 @@
+public enum UILayer
+{
+    Main,
+    PopOut
+}
