@@ -30,13 +30,14 @@ namespace DG.Tweening
             return tween;
         }
 
-        // Removing first keeps exactly one subscription, and re-subscribes if EngineHost.Reset cleared the event.
-        // A frame counter going backwards means the host reset the player: tweens of the old session are dropped.
+        // Removing first keeps exactly one subscription and re-subscribes after EngineHost.Reset cleared the event.
+        // While tweens are active they tick every frame, so frames that went by without a tick (or a frame count
+        // that went back) mean the host reset the player: the tweens of the old session are dropped.
         static void Hook()
         {
             EngineHost.Ticked -= Tick;
             EngineHost.Ticked += Tick;
-            if (Time.frameCount < lastFrame) DropAll();
+            if (active.Count > 0 && (Time.frameCount < lastFrame || Time.frameCount > lastFrame + 1)) DropAll();
             lastFrame = Time.frameCount;
         }
 
@@ -48,7 +49,6 @@ namespace DG.Tweening
 
         static void Tick()
         {
-            if (Time.frameCount < lastFrame) DropAll();
             lastFrame = Time.frameCount;
             if (active.Count == 0) return;
             var now = active.ToArray();

@@ -55,19 +55,19 @@ namespace MopubNS
         public void init(Action<InitSuccessResult> onSuccess, Action<MopubSDKError> onFail)
         {
             initialized = true;
-            onSuccess?.Invoke(new InitSuccessResult());
+            Later(() => onSuccess?.Invoke(new InitSuccessResult()));
         }
 
         public void loginWithVisitor(string extra, Action<LoginSuccessResult> onSuccess, Action<MopubSDKError> onFail)
-            => onSuccess?.Invoke(new LoginSuccessResult { userId = "visitor", loginType = "visitor" });
+            => Later(() => onSuccess?.Invoke(new LoginSuccessResult { userId = "visitor", loginType = "visitor" }));
 
         public void loginWithDevice(Action<LoginSuccessResult> onSuccess, Action<MopubSDKError> onFail)
-            => onSuccess?.Invoke(new LoginSuccessResult { userId = "device", loginType = "device" });
+            => Later(() => onSuccess?.Invoke(new LoginSuccessResult { userId = "device", loginType = "device" }));
 
         public void callRealNameUI(bool forceShow, Action<RealNameResult> onSuccess, Action<RealNameResult> onFailed, Action<MopubSDKError> onError)
-            => onSuccess?.Invoke(new RealNameResult());
+            => Later(() => onSuccess?.Invoke(new RealNameResult()));
 
-        public void logout(Action<string> onSuccess, Action<MopubSDKError> onFail) => onSuccess?.Invoke("logout ok");
+        public void logout(Action<string> onSuccess, Action<MopubSDKError> onFail) => Later(() => onSuccess?.Invoke("logout ok"));
 
         public void setRewardedVideoListener(MopubRewardedVideoListener listener) => rewardListener = listener;
 
@@ -75,12 +75,20 @@ namespace MopubNS
 
         public void showRewardVideoAd(string gameEntry)
         {
-            if (rewardListener == null) return;
-            if (!hasRewardedVideo(gameEntry)) { rewardListener.onRewardedVideoPlaybackError(gameEntry, -1, "no video loaded"); return; }
+            var listener = rewardListener;
+            if (listener == null) return;
+            if (!hasRewardedVideo(gameEntry)) { Later(() => listener.onRewardedVideoPlaybackError(gameEntry, -1, "no video loaded")); return; }
             var info = new MopubAdInfo { placementId = gameEntry };
-            rewardListener.onRewardedVideoStarted(gameEntry, info);
-            rewardListener.onRewardedVideoCompleted(gameEntry, info);
-            rewardListener.onRewardedVideoClosed(gameEntry, info);
+            Later(() => listener.onRewardedVideoStarted(gameEntry, info));
+            Later(() => { listener.onRewardedVideoCompleted(gameEntry, info); listener.onRewardedVideoClosed(gameEntry, info); });
+        }
+
+        // The SDK answers from its own side: each callback reaches the game on a later frame.
+        private static void Later(Action callback)
+        {
+            Action once = null;
+            once = () => { UnityEngine.EngineHost.Ticked -= once; callback(); };
+            UnityEngine.EngineHost.Ticked += once;
         }
     }
 }
