@@ -534,44 +534,44 @@ public class AnimationBase : Singleton<AnimationBase>
 
                 if (isOut)
                 {
-                    desPos = new Vector2(-refScreenSize.x / 2 - width / 2f , transform.position.y);
+                    desPos = new Vector2(-refScreenSize.x / 2 - width / 2f , transform.localPosition.y);
                 }
                 else
                 {
-                    desPos = new Vector2(-refScreenSize.x / 2 + width / 2f, transform.position.y);
+                    desPos = new Vector2(-refScreenSize.x / 2 + width / 2f, transform.localPosition.y);
                 }
 
                 break;
             case SlideType.Right:
                 if (isOut)
                 {
-                    desPos = new Vector2(refScreenSize.x / 2 + width / 2f, transform.position.y);
+                    desPos = new Vector2(refScreenSize.x / 2 + width / 2f, transform.localPosition.y);
                 }
                 else
                 {
-                    desPos = new Vector2(refScreenSize.x / 2 - width / 2f, transform.position.y);
+                    desPos = new Vector2(refScreenSize.x / 2 - width / 2f, transform.localPosition.y);
                 }
 
                 break;
             case SlideType.Up:
                 if (isOut)
                 {
-                    desPos = new Vector2(transform.position.x, refScreenSize.y / 2 + height / 2f);
+                    desPos = new Vector2(transform.localPosition.x, refScreenSize.y / 2 + height / 2f);
                 }
                 else
                 {
-                    desPos = new Vector2(transform.position.x, refScreenSize.y / 2 - height / 2f);
+                    desPos = new Vector2(transform.localPosition.x, refScreenSize.y / 2 - height / 2f);
                 }
 
                 break;
             case SlideType.Down:
                 if (isOut)
                 {
-                    desPos = new Vector2(transform.position.x, -refScreenSize.y / 2 - height / 2f );
+                    desPos = new Vector2(transform.localPosition.x, -refScreenSize.y / 2 - height / 2f );
                 }
                 else
                 {
-                    desPos = new Vector2(transform.position.x, -refScreenSize.y / 2 + height / 2f);
+                    desPos = new Vector2(transform.localPosition.x, -refScreenSize.y / 2 + height / 2f);
                 }
 
                 break;
@@ -945,11 +945,11 @@ public class AnimationBase : Singleton<AnimationBase>
             {
                 // The untyped rest is drawn in fully transparent white, so the text keeps its
                 // final layout and the line breaks do not jump as letters appear.
-                text.text = tmpstring + "<color=#ffffff00>" + content.Replace(tmpstring, "") + "</color>";
+                text.text = tmpstring + "<color=#ffffff00>" + content.Substring(charNo + 1) + "</color>";
             }
             else
             {
-                text.text = tmpstring + endStr + "<color=#ffffff00>" + content.Replace(tmpstring, "") + "</color>";
+                text.text = tmpstring + endStr + "<color=#ffffff00>" + content.Substring(charNo + 1) + "</color>";
             }
 
             charNo++;

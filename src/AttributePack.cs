@@ -46,15 +46,15 @@ public class AttributePack : MonoBehaviour
         spdTxt.text = ((Const.baseMS * 10f) * (1f + info.moveSpd / 100f)).ToString();
 
         projectileNumTxt.text = string.Format("+{0}", info.projectileNum);
-        projectileSpdTxt.text = "+" + info.projectileSpd.ToPercentage();
-        projectileDurationTxt.text = "+" + info.projectileDuration.ToPercentage();
+        projectileSpdTxt.text = "+" + (info.projectileSpd / 100f).ToPercentage();
+        projectileDurationTxt.text = "+" + (info.projectileDuration / 100f).ToPercentage();
 
-        atkAreaTxt.text = "+" + info.boostRange.ToPercentage();
+        atkAreaTxt.text = "+" + (info.boostRange / 100f).ToPercentage();
 
-        cdRTxt.text = "+" + info.cdr.ToPercentage();
-        pickRangeTxt.text = "+" + info.pickRange.ToPercentage();
-        coinRatioTxt.text = "+" + info.boostCoin.ToPercentage();
-        expRatioTxt.text = "+" + info.boostExp.ToPercentage();
+        cdRTxt.text = "+" + (info.cdr / 100f).ToPercentage();
+        pickRangeTxt.text = "+" + (info.pickRange / 100f).ToPercentage();
+        coinRatioTxt.text = "+" + (info.boostCoin / 100f).ToPercentage();
+        expRatioTxt.text = "+" + (info.boostExp / 100f).ToPercentage();
     }
 
     private void ShowBattleAttri(RoleInfo info)

@@ -206,7 +206,7 @@ public static class DBase
             }
         }
 
-        fileString += $"读取系列信息成功, 一共{AllRoles.Count}种被动\n";
+        fileString += $"读取系列信息成功, 一共{AllRoles.Count}种角色\n";
     }
 
     private static void LoadSAM(ref string fileString)

@@ -36,10 +36,13 @@ public static class TestGame
         get
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "data/GameTables.xlsx"))) dir = dir.Parent;
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "data/GameTables.xlsx"))) dir = dir.Parent;
+            dir ??= new DirectoryInfo(Path.GetDirectoryName(Source()) + "/..");
             return Path.Combine(dir.FullName, "data/GameTables.xlsx");
         }
     }
+
+    static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
 
     public static void Touch() { }
 
@@ -71,8 +74,8 @@ public static class TestGame
             var ui = new GameObject("UImanager").AddComponent<UImanager>();
             ui.allCanvases = new System.Collections.Generic.Dictionary<UILayer, Canvas>
             {
-                { UILayer.Main, new GameObject("MainCanvas", typeof(RectTransform)).AddComponent<Canvas>() },
-                { UILayer.PopOut, new GameObject("PopOutCanvas", typeof(RectTransform)).AddComponent<Canvas>() },
+                { UILayer.Main, Child<Canvas>(ui, "MainCanvas") },
+                { UILayer.PopOut, Child<Canvas>(ui, "PopOutCanvas") },
             };
             ui.staticFormCrossScene = new System.Collections.Generic.List<UIFormInfo>();
             build?.Invoke();

@@ -12,7 +12,6 @@ namespace DG.Tweening
     public static class DOTween
     {
         static readonly List<Tween> active = new List<Tween>();
-        static int lastFrame;
 
         static DOTween() { Hook(); }
 
@@ -31,17 +30,14 @@ namespace DG.Tweening
         }
 
         // Removing first keeps exactly one subscription and re-subscribes after EngineHost.Reset cleared the event.
-        // While tweens are active they tick every frame, so frames that went by without a tick (or a frame count
-        // that went back) mean the host reset the player: the tweens of the old session are dropped.
         static void Hook()
         {
             EngineHost.Ticked -= Tick;
             EngineHost.Ticked += Tick;
-            if (active.Count > 0 && (Time.frameCount < lastFrame || Time.frameCount > lastFrame + 1)) DropAll();
-            lastFrame = Time.frameCount;
         }
 
-        static void DropAll()
+        // EngineHost.Reset drops the tweens of the old session.
+        internal static void DropAll()
         {
             foreach (var t in active) t.alive = false;
             active.Clear();
@@ -49,7 +45,6 @@ namespace DG.Tweening
 
         static void Tick()
         {
-            lastFrame = Time.frameCount;
             if (active.Count == 0) return;
             var now = active.ToArray();
             foreach (var t in now)

@@ -80,7 +80,7 @@ namespace MopubNS
             if (!hasRewardedVideo(gameEntry)) { Later(() => listener.onRewardedVideoPlaybackError(gameEntry, -1, "no video loaded")); return; }
             var info = new MopubAdInfo { placementId = gameEntry };
             Later(() => listener.onRewardedVideoStarted(gameEntry, info));
-            Later(() => { listener.onRewardedVideoCompleted(gameEntry, info); listener.onRewardedVideoClosed(gameEntry, info); });
+            Later(() => Later(() => { listener.onRewardedVideoCompleted(gameEntry, info); listener.onRewardedVideoClosed(gameEntry, info); }));
         }
 
         // The SDK answers from its own side: each callback reaches the game on a later frame.

@@ -54,6 +54,7 @@ namespace UnityEngine
             suspend = prefabMode = 0; fixedAccum = 0; inFrame = false;
             Time.scaledTime = Time.fixedTimeValue = Time.unscaled = Time.dt = Time.udt = 0; Time.frameCount = 0; Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
             FrameStep = 1f / 30f; QuitRequested = false; Ticked = null;
+            DG.Tweening.DOTween.DropAll();
         }
 
         public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Frame(); }
@@ -229,12 +230,12 @@ namespace UnityEngine
                 }
                 RunStarts();
                 foreach (var mb in Running()) EngineMessages.Send(mb, "Update");
+                try { Ticked?.Invoke(); } catch (Exception e) { Log(e); }
                 RunInvokes();
                 RunCoroutines(false);
                 foreach (var c in comps.ToArray())
                     if (!c.destroyed && c.awoken && c.go.activeInHierarchy && (!(c is Behaviour b) || b.enabled))
                         try { c.EngineUpdate(); } catch (Exception e) { Log(e); }
-                try { Ticked?.Invoke(); } catch (Exception e) { Log(e); }
                 foreach (var mb in Running()) EngineMessages.Send(mb, "LateUpdate");
                 RunCoroutines(true);
                 for (int guard = 0; guard < 8; guard++)

@@ -172,8 +172,8 @@ namespace UnityEngine
             if (name.Contains('/'))
             {
                 var parts = name.TrimStart('/').Split('/', 2);
-                foreach (var g in EngineHost.LiveObjects())
-                    if (g.transform.parent == null && g.name == parts[0])
+                foreach (var g in EngineHost.LiveObjects()) // a leading '/' anchors the path at a root, else it starts at any depth
+                    if ((name[0] != '/' || g.transform.parent == null) && g.name == parts[0])
                     {
                         var t = parts.Length > 1 ? g.transform.Find(parts[1]) : g.transform;
                         if (t != null && t.go.activeInHierarchy) return t.go;
