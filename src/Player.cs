@@ -87,6 +87,7 @@ public class Player : Entity
             if (info.id - 1 == i)
             {
                 spriteRenderer = sRedneres[i];
+                sRedneres[i].gameObject.SetActive(true);
             }
             else
             {

@@ -180,7 +180,7 @@ public static class BattleScene
         {
             UnityEngine.Object.DestroyImmediate(g.GetComponent<CircleCollider2D>());
             var beam = g.AddComponent<BoxCollider2D>();
-            beam.isTrigger = true; beam.size = new Vector2(6, 0.6f); beam.offset = new Vector2(3, 0);
+            beam.isTrigger = true; beam.size = new Vector2(4, 0.6f); beam.offset = new Vector2(2, 0);
         });
         Proj<Projectile15>(15);
         Proj<Projectile_HideTrail>(16, (p, g) => p.trail = g.AddComponent<TrailRenderer>());

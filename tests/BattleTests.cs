@@ -56,6 +56,7 @@ public class BattleTests
     public void JoystickMovesAndFlipsThePlayerCameraFollowsTilesShiftAndRocksBreak()
     {
         var gm = BattleScene.Boot();
+        Hero.equipedWeapon[1].StopAllCo();
         Stick.OnPointerDown(At(new Vector2(300, 300)));
         Stick.OnDrag(At(new Vector2(100, 300)));
         Assert.Equal(-1f, Stick.Horizontal);
@@ -191,7 +192,9 @@ public class BattleTests
         var small = Spawn(1001, Hero.dragColliders[0].position);
         var elite2 = Spawn(1102, Hero.dragColliders[2].position);
         var ring = Spawn(2002, Hero.dragColliders[1].position);
+        for (int i = 0; i < 40; i++) Spawn(1002, new Vector2(2.5f, 3)).TakeDamage(1000, 0);
         EngineHost.Step(2);
+        Assert.InRange(Drops.GetComponentsInChildren<PlayerCollectableDrop>().Count(x => x.value == 2), 20, 39);
         Assert.False(small.gameObject.activeSelf);
         Assert.DoesNotContain(small, Spawner.liveEnemies);
         Assert.True(elite2.gameObject.activeSelf);
@@ -203,9 +206,12 @@ public class BattleTests
     [Fact]
     public void ContactDamageHealingDeathReviveAndExit()
     {
-        var gm = BattleScene.Boot();
+        var gm = BattleScene.Boot(c => { c.SetEditorDebugMode(); c.isADActive = true; });
         Hero.equipedWeapon[1].StopAllCo();
         Spawner.StopAllCoroutines();
+        Drops.SpawnEXPDrop(2, Vector2.zero);
+        EngineHost.RunFor(1f);
+        Assert.Equal(2f, Hero.exp);
         var brute = Spawn(1005, Vector2.zero);
         EngineHost.Step(3);
         Assert.Equal(88f, Hero.health, 1);
@@ -222,6 +228,7 @@ public class BattleTests
         gm.PauseGame(false, "test");
         Assert.Equal(77f, Hero.health, 1);
 
+        brute.transform.position = new Vector3(4, 0);
         brute.TakeDamage(1000, 0);
         EngineHost.RunFor(5f);
         Assert.Equal(79f, Hero.health, 1);
@@ -243,7 +250,12 @@ public class BattleTests
         EngineHost.RunFor(2.5f);
         Assert.True(fail.adCG.interactable && fail.exitCG.interactable);
         fail.OnWatchAD();
-        Assert.False(fail.gameObject.activeSelf);
+        EngineHost.Step(3);
+        Assert.True(fail.gameObject.activeSelf);
+        Assert.StartsWith("广告加载失败", Form<WarningForm>(UIFormInfo.WarningForm).mainContent.text);
+        MopubNS.MopubSdk.getInstance().init(null, null);
+        fail.OnWatchAD();
+        Assert.True(EngineHost.RunUntil(() => !fail.gameObject.activeSelf, 2f));
         Assert.False(gm.isPause);
         Assert.Equal((100f, 1), (Hero.health, Hero.reviveTimes));
         Assert.Equal((EnemyStat.Die, EnemyStat.Die), (a.m_Enstat, b.m_Enstat));
@@ -270,6 +282,7 @@ public class BattleTests
     {
         var gm = BattleScene.Boot();
         Hero.LevelUpPassive(6);
+        EngineHost.RunFor(2.05f);
         Form<BattleSceneForm>(UIFormInfo.BattleSceneForm).OnClickSettingBtn();
         var pause = Form<PauseForm>(UIFormInfo.PauseForm);
         Assert.True(gm.isPause);
@@ -279,8 +292,9 @@ public class BattleTests
         Assert.Equal(("100", "10", "+0%"), (pause.attriPack.healthTxt.text, pause.attriPack.spdTxt.text, pause.attriPack.dmgRatioTxt.text));
         Assert.True(pause.cheatBtn.gameObject.activeSelf);
         var p = Hero.transform.position;
-        EngineHost.RunFor(1f);
-        Assert.Equal(p, Hero.transform.position);
+        int n = Spawner.liveEnemies.Count;
+        EngineHost.RunFor(3f);
+        Assert.Equal((p, n), (Hero.transform.position, Spawner.liveEnemies.Count));
 
         pause.OnclickMusicBtn();
         Assert.Equal((0f, pause.iconSprites[0]), (PlayerPrefsManager.GetMusicVolume(), pause.musicIconImg.sprite));

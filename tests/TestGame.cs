@@ -56,6 +56,7 @@ public static class TestGame
     {
         Touch();
         EngineHost.Reset();
+        UnityEngine.Random.InitState(1);
         UImanager.allUIDic.Clear();
         MopubSdk.ResetForTests();
         ThinkingAnalyticsAPI.ResetForTests();

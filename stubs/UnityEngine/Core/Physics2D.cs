@@ -92,6 +92,8 @@ namespace UnityEngine
 
         static void Send(Collider2D a, Collider2D b, string msg)
         {
+            // A collider disabled or deactivated by an earlier callback of this step gets no more enter/stay calls.
+            if (msg != "OnTriggerExit2D" && (!a || !b || !a.isActiveAndEnabled || !b.isActiveAndEnabled)) return;
             Deliver(a, b, msg);
             Deliver(b, a, msg);
         }
