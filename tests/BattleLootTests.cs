@@ -12,7 +12,6 @@ public class BattleLootTests
     static GameManager Start(System.Action build = null, System.Action<GameConfigData> preset = null)
     {
         var gm = BattleScene.Boot(preset, build);
-        Random.InitState(int.Parse(System.Environment.GetEnvironmentVariable("T6B_SEED") ?? "1"));
         Spawner.StopAllCoroutines();
         Gd.tData.modifer.def = 1000;
         return gm;
@@ -43,6 +42,20 @@ public class BattleLootTests
             seen = now;
         }
         return times;
+    }
+
+    static ProjectileBase Next(int id, float within = 3f)
+    {
+        var seen = Live(id);
+        ProjectileBase p = null;
+        Assert.True(EngineHost.RunUntil(() =>
+        {
+            var now = Live(id);
+            p = now.FirstOrDefault(x => !seen.Contains(x));
+            seen = now;
+            return p != null;
+        }, within));
+        return p;
     }
 
     static IEnumerable<string> Numbers() => Form<UIFloatingTextCtrl>(UIFormInfo.UIFloatingTextCtrl)
@@ -127,20 +140,6 @@ public class BattleLootTests
         Assert.Equal(2f, wheel.localPosition.magnitude, 2);
         EngineHost.RunFor(0.65f);
         Assert.Equal(2, Object.FindObjectsOfType<SubProjectile>().Length);
-    }
-
-    static ProjectileBase Next(int id, float within = 3f)
-    {
-        var seen = Live(id);
-        ProjectileBase p = null;
-        Assert.True(EngineHost.RunUntil(() =>
-        {
-            var now = Live(id);
-            p = now.FirstOrDefault(x => !seen.Contains(x));
-            seen = now;
-            return p != null;
-        }, within));
-        return p;
     }
 
     [Fact]
