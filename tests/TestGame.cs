@@ -22,11 +22,17 @@ public static class TestGame
     public static readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
     public static string Persistent => Root + "/persistent";
 
-    static TestGame()
+    // The game keeps its paths in static fields: they are pointed at the temp package before any test runs.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void SetPaths()
     {
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Root + "/data");
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Persistent);
         Directory.CreateDirectory(Persistent);
+    }
+
+    static TestGame()
+    {
         Program.Import(Workbook);
         DBase.Init();
     }
