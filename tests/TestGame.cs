@@ -31,26 +31,20 @@ public static class TestGame
         Directory.CreateDirectory(Persistent);
     }
 
-    static TestGame()
-    {
-        Program.Import(Workbook);
-        DBase.Init();
-    }
-
-    public static string Workbook
-    {
-        get
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "data/GameTables.xlsx"))) dir = dir.Parent;
-            dir ??= new DirectoryInfo(Path.GetDirectoryName(Source()) + "/..");
-            return Path.Combine(dir.FullName, "data/GameTables.xlsx");
-        }
-    }
+    // The committed workbook, found from this file's own place in the checkout.
+    public static string Workbook => Path.GetFullPath(Path.GetDirectoryName(Source()) + "/../data/GameTables.xlsx");
 
     static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
 
-    public static void Touch() { }
+    private static bool imported;
+
+    public static void Touch()
+    {
+        if (imported) return;
+        imported = true;
+        Program.Import(Workbook);
+        DBase.Init();
+    }
 
     /// <summary>
     /// Loads <paramref name="scene"/> holding the GameManager object (GameManager, CountSystem, a
