@@ -5,6 +5,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -28,7 +29,17 @@ public static class Program
     {
         EngineHost.SetSceneBuilder(0, BuildOpeningScene);
         SceneManager.LoadScene(0);
-        EngineHost.RunUntil(() => EngineHost.QuitRequested, 60f);
+        var scene = Object.FindObjectOfType<StartScene>();
+        bool splash = false, login = false;
+        EngineHost.RunUntil(() =>
+        {
+            // What a player would see: the splash and the login panel coming and going.
+            if (scene && splash != scene.splash_goodGame.gameObject.activeSelf)
+                Console.WriteLine((splash = !splash) ? "[screen] splash shown" : "[screen] splash hidden");
+            if (scene && login != scene.loginUI.gameObject.activeSelf)
+                Console.WriteLine((login = !login) ? "[screen] login panel shown" : "[screen] login panel hidden");
+            return EngineHost.QuitRequested;
+        }, 60f);
         Console.WriteLine(EngineHost.QuitRequested ? "The game quit." : "The game is still running after 60 s.");
         return 0;
     }
