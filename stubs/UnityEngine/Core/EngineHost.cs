@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
         public static float unscaledDeltaTime => udt;
         public static float time => inFixed ? fixedTimeValue : scaledTime;
-        public static float fixedTime => fixedTimeValue;
         public static float unscaledTime => unscaled;
         public static float realtimeSinceStartup => unscaled;
         public static int frameCount { get; internal set; }
@@ -22,7 +21,7 @@ namespace UnityEngine
 
     public static class EngineHost
     {
-        internal sealed class Invocation { public MonoBehaviour target; public string method; public float due, repeat; }
+        internal sealed class Invocation { public MonoBehaviour target; public string method; public float due; }
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Component> comps = new List<Component>();
@@ -269,7 +268,7 @@ namespace UnityEngine
             foreach (var i in invokes.ToArray())
             {
                 if (i.due > Time.scaledTime + 1e-5f || !invokes.Contains(i)) continue;
-                if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (i.target) EngineMessages.Send(i.target, i.method);
             }
         }

@@ -27,11 +27,8 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (var c in EngineHost.coroutines) if (c.owner == this && c.routine == routine) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in EngineHost.coroutines) if (c.owner == this) c.done = true; }
         public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Invocation { target = this, method = methodName, due = Time.time + time });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            EngineHost.invokes.Add(new EngineHost.Invocation { target = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.target == this);
         public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.target == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => i.target == this && i.method == methodName);
         public static void print(object message) => Console.WriteLine(message);
     }
 

@@ -13,8 +13,6 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public RigidbodyType2D bodyType { get; set; } = RigidbodyType2D.Dynamic;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public float gravityScale { get; set; } = 1f;
         public float mass { get; set; } = 1f;
         public bool simulated { get; set; } = true;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
@@ -23,7 +21,6 @@ namespace UnityEngine
             if (bodyType != RigidbodyType2D.Dynamic) return;
             if (mode == ForceMode2D.Impulse) velocity += f / mass; else force += f;
         }
-        public void MovePosition(Vector2 p) => position = p;
     }
 
     public class Collider2D : Behaviour

@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int index) { buildIndex = index; }
         public int buildIndex { get; }
         public string name => buildIndex < 0 ? "DontDestroyOnLoad" : "Scene" + buildIndex;
-        public bool IsValid() => true;
-        public bool isLoaded => true;
         public override string ToString() => name;
     }
 
@@ -68,7 +66,6 @@ namespace UnityEngine
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         internal virtual bool Tick() { Finish(); return true; } // called at the end of each frame until it returns true
         internal void Finish()
@@ -123,7 +120,6 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
     }
 
-    public enum RuntimePlatform { WindowsEditor = 7, WindowsPlayer = 2, Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -137,10 +133,7 @@ namespace UnityEngine
         public static string persistentDataPath { get { var p = Env("UNITY_PERSISTENT_DATA_PATH", "./UnityPersistent"); Directory.CreateDirectory(p); return p; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static void Quit()
         {
             foreach (var c in Object.FindObjectsOfType<MonoBehaviour>()) if (c.awoken) EngineMessages.Send(c, "OnApplicationQuit");

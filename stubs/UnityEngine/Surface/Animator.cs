@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public void SetTrigger(int id) => parameters[id] = true;
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
-        public void ResetTrigger(string name) => parameters[StringToHash(name)] = false;
         public void SetBool(int id, bool value) => parameters[id] = value;
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public bool GetBool(int id) => parameters.TryGetValue(id, out var v) && v is bool b && b;

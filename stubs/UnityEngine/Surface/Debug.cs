@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         static string Str(object m) => m == null ? "Null" : m.ToString();
         public static void Log(object message) => Console.WriteLine(Str(message));
-        public static void LogFormat(string format, params object[] args) => Console.WriteLine(string.Format(format, args));
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + Str(message));
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + Str(message));
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
     }

@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         protected void AddCall(Delegate call) { if (call != null) Calls.Add(call); }
         protected void RemoveCall(Delegate call) => Calls.RemoveAll(d => d.Equals(call));
         protected Delegate[] Snapshot() => Calls.ToArray();
-        public void RemoveAllListeners() => Calls.Clear();
     }
 
     [Serializable]

@@ -59,7 +59,6 @@ namespace UnityEngine
             return d.ints.ContainsKey(key) || d.floats.ContainsKey(key) || d.strings.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key) { Forget(key); Save(); }
         public static void DeleteAll() { store = new Store(); loadedFrom = FilePath; Save(); }
 
         public static void Save()

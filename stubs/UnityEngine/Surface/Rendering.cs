@@ -13,7 +13,6 @@ namespace UnityEngine
         MaterialPropertyBlock block = new MaterialPropertyBlock();
 
         public int sortingOrder { get; set; }
-        public bool isVisible => visible;
 
         public bool enabled
         {
@@ -88,7 +87,6 @@ namespace UnityEngine
 
         public void SetColor(int nameID, Color value) => values[nameID] = value;
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
-        public Color GetColor(int nameID) => values.TryGetValue(nameID, out var v) && v is Color c ? c : new Color(0, 0, 0, 0);
         public void Clear() => values.Clear();
 
         internal void CopyFrom(MaterialPropertyBlock other)
