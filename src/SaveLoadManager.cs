@@ -64,22 +64,37 @@ public static class SaveLoadManager
     /// </summary>
     public static void LoadData()
     {
-        Debug.Log("找到存档 准备读取存档");
-        SavedData sd = SerilizationTool.JsonDeserilize<SavedData>("Save",persistentDataPath);
-        GameManager.Instance.gd.LoadData(sd);
-        Debug.Log("<color=cyan>读取主存档完毕</color>");
-        GameManager.Instance.finishLoadProcess = true;
-        //读出来之后存个备份
-        BackUpSaveData();
+        try
+        {
+            Debug.Log("找到存档 准备读取存档");
+            SavedData sd = SerilizationTool.JsonDeserilize<SavedData>("Save",persistentDataPath);
+            GameManager.Instance.gd.LoadData(sd);
+            Debug.Log("<color=cyan>读取主存档完毕</color>");
+            GameManager.Instance.finishLoadProcess = true;
+            //读出来之后存个备份
+            BackUpSaveData();
+        }
+        catch (Exception e)
+        {
+            // As the player does for a worker thread: the error is logged and the flag stays unset.
+            Debug.LogException(e);
+        }
     }
     public static void LoadBackUpData()
     {
-        Debug.Log("主文档出错 读取后备存档");
-        // Like the main load, this runs on a worker thread and sets finishLoadProcess when done.
-        SavedData sd = SerilizationTool.JsonDeserilize<SavedData>("Save_BackUp",persistentDataPath);
-        GameManager.Instance.gd.LoadData(sd);
-        Debug.Log("<color=cyan>读取后备存档完毕</color>");
-        GameManager.Instance.finishLoadProcess = true;
+        try
+        {
+            Debug.Log("主文档出错 读取后备存档");
+            // Like the main load, this runs on a worker thread and sets finishLoadProcess when done.
+            SavedData sd = SerilizationTool.JsonDeserilize<SavedData>("Save_BackUp",persistentDataPath);
+            GameManager.Instance.gd.LoadData(sd);
+            Debug.Log("<color=cyan>读取后备存档完毕</color>");
+            GameManager.Instance.finishLoadProcess = true;
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
     }
     public static bool HasSaveFile()
     {

@@ -12,13 +12,13 @@ using Object = UnityEngine.Object;
 
 public class MenuTests
 {
-    internal static GameManager Boot(Action<GameConfigData> preset = null) =>
+    internal static GameManager Boot(Action<GameConfigData> preset = null, bool keepSave = false) =>
         TestGame.Boot(1, c =>
         {
             c.SetEditorDebugMode();
             (c.isShuShuActive, c.versionID, c.gameName) = (true, "1_2_0", "Trials");
             preset?.Invoke(c);
-        }, MenuScene);
+        }, MenuScene, keepSave);
 
     internal static AudioSource Music => TestGame.Get<AudioSource>(Sound.Instance, "m_bgMusic");
     static string Ta => File.ReadAllText(Path.Combine(TestGame.Persistent, ThinkingAnalyticsAPI.EventFile));

@@ -90,25 +90,28 @@ public class ProgressAdsTests
     }
 
     [Fact]
-    public void EncryptedSaveAndBackUpRecovery()
+    public void DamagedSaveStartsFromTheBackUp()
     {
-        var gm = Play(3, c => c.SetDevMode());
-        gm.gd.baseInfo.gold = 40;
+        MenuTests.Boot(c => c.SetDevMode());
+        GameDataChanger.ChangeGold(40, "test");
+        GameDataChanger.UnlockRole(2);
+        GameDataChanger.SetCurrentRole(2);
         SaveLoadManager.SaveData();
         Assert.False(File.Exists(SaveFile("Save_Debug")));
         var text = File.ReadAllText(SaveFile("Save"));
         Assert.DoesNotContain("gold", text);
         Assert.Contains("\"gold\":40", EncryptDecipherTool.Decipher(text));
+        SaveLoadManager.BackUpSaveData();
+        SaveLoadManager.BackUpSaveData();
+        File.WriteAllText(SaveFile("Save"), text.Substring(0, text.Length / 2));
 
-        SaveLoadManager.BackUpSaveData();
-        SaveLoadManager.BackUpSaveData();
-        gm.gd.baseInfo.gold = 999;
-        SaveLoadManager.SaveData();
-        File.WriteAllText(SaveFile("Save"), "broken");
-        gm.finishLoadProcess = false;
-        SaveLoadManager.LoadBackUpData();
-        Assert.True(gm.finishLoadProcess);
+        var gm = MenuTests.Boot(c => c.SetDevMode(), keepSave: true);
         Assert.Equal(40, gm.gd.Money);
+        Assert.Contains(2, gm.gd.baseInfo.unlockChars);
+        Assert.Equal(2, gm.gd.baseInfo.currentUseChar);
+        var menu = UImanager.GetUI<MenuForm>(UIFormInfo.MenuForm);
+        Assert.Equal("40", menu.moneyTxt.text);
+        Assert.Equal(DBase.AllRoles[2].name, menu.protraitImg.sprite.name);
     }
 
     [Fact]

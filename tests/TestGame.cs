@@ -50,9 +50,10 @@ public static class TestGame
     /// Loads <paramref name="scene"/> holding the GameManager object (GameManager, CountSystem, a
     /// GameConfigData preset), the UI manager with its two canvases and whatever
     /// <paramref name="build"/> adds; the licence check refuses, then Init's work behind it runs
-    /// (GameManager's own FinishInit and OnSceneLoaded included) until the game is initialised.
+    /// (GameManager's own LoadDataCo, FinishInit and OnSceneLoaded included) until the game is initialised.
+    /// With <paramref name="keepSave"/> the last game's save files and PlayerPrefs stay, as on a restart.
     /// </summary>
-    public static GameManager Boot(int scene = 1, Action<GameConfigData> preset = null, Action build = null)
+    public static GameManager Boot(int scene = 1, Action<GameConfigData> preset = null, Action build = null, bool keepSave = false)
     {
         Touch();
         EngineHost.Reset();
@@ -60,8 +61,11 @@ public static class TestGame
         UImanager.allUIDic.Clear();
         MopubSdk.ResetForTests();
         ThinkingAnalyticsAPI.ResetForTests();
-        foreach (var f in Directory.GetFiles(Persistent)) File.Delete(f);
-        PlayerPrefs.DeleteAll();
+        if (!keepSave)
+        {
+            foreach (var f in Directory.GetFiles(Persistent)) File.Delete(f);
+            PlayerPrefs.DeleteAll();
+        }
 
         var config = ScriptableObject.CreateInstance<GameConfigData>();
         (preset ?? (c => c.SetEditorDebugMode()))(config);
@@ -94,10 +98,17 @@ public static class TestGame
         gm.countSystem = gm.GetComponent<CountSystem>();
         SceneManager.sceneLoaded += (Action<Scene, LoadSceneMode>)Delegate.CreateDelegate(
             typeof(Action<Scene, LoadSceneMode>), gm, "OnSceneLoaded");
-        gm.finishLoadProcess = true;
+        bool loading = !config.isCreateNewSaveData && SaveLoadManager.HasSaveFile();
+        gm.finishLoadProcess = !loading;
+        if (loading) gm.StartCoroutine((IEnumerator)Call(gm, "LoadDataCo"));
         gm.StartCoroutine((IEnumerator)Call(gm, "FinishInit"));
         Call(gm, "OnSceneLoaded", SceneManager.GetActiveScene(), LoadSceneMode.Single);
-        Assert.True(EngineHost.RunUntil(() => gm.isInit && gm.InitLoadInScene, 5f));
+        // The loading threads run in real time: while they run, frames pass at the device's pace.
+        Assert.True(EngineHost.RunUntil(() =>
+        {
+            if (loading) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(EngineHost.FrameStep));
+            return gm.isInit && gm.InitLoadInScene;
+        }, 10f));
         return gm;
     }
 
