@@ -44,14 +44,22 @@ public static class Program
         return 0;
     }
 
+    /// <summary>The settings asset as its .asset file holds it.</summary>
+    public static GameConfigData Settings()
+    {
+        var config = ScriptableObject.CreateInstance<GameConfigData>();
+        config.SetReleaseMode();
+        config.versionID = "1_3_0";
+        config.gameName = "Game";
+        return config;
+    }
+
     /// <summary>The opening scene's objects as the scene holds them.</summary>
     public static void BuildOpeningScene()
     {
         var manager = new GameObject("GameManager");
-        var config = ScriptableObject.CreateInstance<GameConfigData>();
-        config.SetReleaseMode();
         manager.AddComponent<CountSystem>();
-        manager.AddComponent<GameManager>().gameConfig = config;
+        manager.AddComponent<GameManager>().gameConfig = Settings();
 
         var canvas = new GameObject("StartScene", typeof(RectTransform));
         var start = canvas.AddComponent<StartScene>();
@@ -60,7 +68,7 @@ public static class Program
         start.fillImg = Child(canvas, "fillImg").AddComponent<Image>();
         start.ageNoteDetial = Child(canvas, "ageNoteDetial").transform;
         start.splash_goodGame = Child(canvas, "splash_goodGame").transform;
-        start.loginUI = Child(canvas, "loginUI").transform;
+        start.loginUI = Child(canvas, "loginUI").AddComponent<MopLogin>().transform;
     }
 
     private static GameObject Child(GameObject parent, string name)

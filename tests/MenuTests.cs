@@ -16,7 +16,7 @@ public class MenuTests
         TestGame.Boot(1, c =>
         {
             c.SetEditorDebugMode();
-            (c.isShuShuActive, c.versionID, c.gameName) = (true, "1_2_0", "Trials");
+            c.isShuShuActive = true;
             preset?.Invoke(c);
         }, MenuScene, keepSave);
 
@@ -99,7 +99,7 @@ public class MenuTests
         EngineHost.Step(2);
         Assert.Equal("bgm_menu", Music.clip.name);
         Assert.True(Music.isPlaying);
-        foreach (var s in new[] { "active_time", "\"app_version\":\"120\"", "\"game_name\":\"Trials\"", "No9_login", "No9_menu_challenge_page" }) Assert.Contains(s, Ta);
+        foreach (var s in new[] { "active_time", "\"app_version\":\"130\"", "\"game_name\":\"Game\"", "No9_login", "No9_menu_challenge_page" }) Assert.Contains(s, Ta);
 
         GameDataChanger.ChangeGold(500, "test");
         EngineHost.RunFor(0.5f);
@@ -170,20 +170,20 @@ public class MenuTests
         UI<MenuForm>(UIFormInfo.MenuForm).OnClickTraitBtn();
         var items = UI<TraitForm>(UIFormInfo.TraitForm).contentParent.GetComponentsInChildren<SingleTrait>();
         Assert.Equal(DBase.allTraitByType.Keys, items.Select(t => t.info.type));
-        Assert.All(items, t => Assert.Equal("100", t.priceTxt.text));
+        Assert.Equal(Enumerable.Repeat("100", 8).Prepend("0"), items.Select(t => t.priceTxt.text));
         Assert.Equal("trait_1", items[0].icon.sprite.name);
-        Assert.Equal("按钮_灰", items[0].btnImg.sprite.name);
+        Assert.Equal(("按钮_红", "按钮_灰"), (items[0].btnImg.sprite.name, items[1].btnImg.sprite.name));
         Assert.Equal(5, items[0].points.Count(On));
         Assert.Equal(3, items[2].points.Count(On));
 
-        items[0].OnClickBtn();
+        items[1].OnClickBtn();
         Assert.Equal("铜钱不足", UI<WarningForm>(UIFormInfo.WarningForm).mainContent.text);
         Assert.True(On(UI<WarningForm>(UIFormInfo.WarningForm)));
         Assert.Empty(gm.gd.baseInfo.traitLevel);
 
         GameDataChanger.ChangeGold(1600, "test");
         foreach (var t in items) t.OnClickBtn();
-        Assert.Equal(700, gm.gd.Money);
+        Assert.Equal(800, gm.gd.Money);
         Assert.All(DBase.allTraitByType.Keys, k => Assert.Equal(1, gm.gd.baseInfo.traitLevel[k]));
         var m = gm.gd.modifier;
         Assert.Equal(new[] { .05f, .1f, 1, .1f, .05f, .05f, .1f, .03f, .1f },
@@ -195,7 +195,7 @@ public class MenuTests
 
         items[2].OnClickBtn();
         items[2].OnClickBtn();
-        Assert.Equal(100, gm.gd.Money);
+        Assert.Equal(200, gm.gd.Money);
         Assert.Equal(3, m.def);
         Assert.True(On(items[2].maxLvlHint));
         Assert.False(On(items[2].levelUpBtn));
@@ -350,7 +350,8 @@ public class MenuTests
         Dialog("每次完成试炼，可以利用获得的铜钱去修炼秘籍，获得永久增强");
         Highlight("Trait", menu.OnClickTraitBtn);
         Dialog("首次修炼是免费的，让我们修炼下九转玄功吧。");
-        Highlight("Trait0/LevelUpBtn");
+        Highlight("Trait0/LevelUpBtn", GameObject.Find("Trait0").GetComponent<SingleTrait>().OnClickBtn);
+        Assert.Equal((1, 0), (gm.gd.baseInfo.traitLevel[1], gm.gd.Money));
         Highlight("Char", menu.OnClickCharBtn);
         Assert.True(On(UI<PlayerForm>(UIFormInfo.PlayerForm)));
         Dialog("这里是角色界面，随着游戏进度，您可以解锁不同角色。每个角色都各有特点");

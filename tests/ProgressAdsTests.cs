@@ -23,12 +23,7 @@ public class ProgressAdsTests
         return f;
     }
 
-    static GameManager Play(int scene, Action<GameConfigData> preset = null) => Boot(scene, c =>
-    {
-        (preset ?? (x => x.SetEditorDebugMode()))(c);
-        c.versionID = "1_0";
-        c.gameName = "game";
-    }, () =>
+    static GameManager Play(int scene, Action<GameConfigData> preset = null) => Boot(scene, preset, () =>
     {
         EngineHost.RegisterPrefab<GameObject>("Prefabs/UI/MenuForm", () => Form<MenuStandIn>(UIFormInfo.MenuForm).gameObject);
         EngineHost.RegisterPrefab<GameObject>("Prefabs/UI/WarningForm", () =>

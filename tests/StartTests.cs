@@ -22,15 +22,13 @@ public class StartTests
     {
         EngineHost.Reset();
         MopubSdk.ResetForTests();
-        MopLogin login = null;
-        EngineHost.SetSceneBuilder(1, () =>
-        {
-            login = new GameObject("Login").AddComponent<MopLogin>();
-        });
-        SceneManager.LoadScene(1);
+        EngineHost.SetSceneBuilder(0, Program.BuildOpeningScene);
+        SceneManager.LoadScene(0);
+        var login = Object.FindObjectOfType<StartScene>().loginUI;
+        Assert.True(EngineHost.RunUntil(() => login.gameObject.activeSelf, 5f));
         Assert.False(EngineHost.QuitRequested);
-        login.OnClickLogin();
-        EngineHost.Step(2);
+        login.GetComponent<MopLogin>().OnClickLogin();
+        EngineHost.Step();
         Assert.True(EngineHost.QuitRequested);
         Assert.False(GameManager.Instance.isInit);
         Assert.False(login.gameObject.activeSelf);

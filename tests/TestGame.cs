@@ -47,8 +47,8 @@ public static class TestGame
     }
 
     /// <summary>
-    /// Loads <paramref name="scene"/> holding the GameManager object (GameManager, CountSystem, a
-    /// GameConfigData preset), the UI manager with its two canvases and whatever
+    /// Loads <paramref name="scene"/> holding the GameManager object (GameManager, CountSystem, the
+    /// host's settings asset with a preset), the UI manager with its two canvases and whatever
     /// <paramref name="build"/> adds; the licence check refuses, then Init's work behind it runs
     /// (GameManager's own LoadDataCo, FinishInit and OnSceneLoaded included) until the game is initialised.
     /// With <paramref name="keepSave"/> the last game's save files and PlayerPrefs stay, as on a restart.
@@ -67,7 +67,7 @@ public static class TestGame
             PlayerPrefs.DeleteAll();
         }
 
-        var config = ScriptableObject.CreateInstance<GameConfigData>();
+        var config = Program.Settings();
         (preset ?? (c => c.SetEditorDebugMode()))(config);
         GameManager gm = null;
         EngineHost.SetSceneBuilder(scene, () =>
