@@ -68,7 +68,7 @@ public class PauseForm : UIBase
 
         ShowCurrentWeapons();
 
-        attriPack.ShowAttri(Player.instance.info);
+        attriPack.ShowAttri(Player.instance.info, true);
 
         ShowSettings();
     }

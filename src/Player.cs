@@ -76,6 +76,7 @@ public class Player : Entity
         isUnVulnerable = false;
         info = DBase.AllRoles[Singleton<GameManager>.Instance.gd.baseInfo.currentUseChar];
         SetPlayerBaseAttri();
+        UpdateCollectRange();
         if(DBase.allCharModifiers.ContainsKey(info.id))
             DBase.allCharModifiers[info.id].OnStartBattle(this);
         UpdateHealthBar();
@@ -124,6 +125,7 @@ public class Player : Entity
         temp.projectNum = info.projectileNum;
         temp.cdrRatio = info.cdr / 100f;
         temp.expRatio = info.boostExp / 100f;
+        temp.coinRatio = info.boostCoin / 100f;
         temp.pickRangeRatio = info.pickRange / 100f;
         
         // A new DataModifier is set just above, so the max health ratio here comes only from this

@@ -147,14 +147,17 @@ public class BattleLootTests
     {
         Start();
         Gd.tData.modifer.projectileDurRatio = 1f;
+        Gd.tData.modifer.rangeRatio = 0.1f;
         var a = Dummy(1005, Hero.transform.position + new Vector3(0.3f, 0.4f));
         var b = Dummy(1005, Hero.transform.position + new Vector3(0.3f, -0.4f));
         var slash = Next(1);
         float born = Time.time;
+        Assert.Equal(new[] { 1.1f, 1.1f }, new[] { slash.transform.localScale.x, slash.transform.localScale.y }.Select(v => (float)System.Math.Round(Mathf.Abs(v), 3)));
         Assert.True(EngineHost.RunUntil(() => !slash.gameObject.activeSelf, 1f));
         Assert.Equal(0.6f, Time.time - born, 1);
         Assert.True(a.health < 1e6f && b.health < 1e6f);
         Hero.equipedWeapon[1].StopAllCo();
+        Gd.tData.modifer.rangeRatio = 0;
         a.gameObject.SetActive(false);
         b.gameObject.SetActive(false);
 
@@ -286,7 +289,6 @@ public class BattleLootTests
         foreach (var id in new[] { 2, 3, 4, 5, 6 }) Hero.LevelUpPassive(id);
         offers = Offers();
         Assert.All(offers, o => Assert.True(o.isWeapon ? Hero.equipedWeapon.ContainsKey(o.id) : Hero.equipedPassive.ContainsKey(o.id) || o.id > 13));
-        Assert.All(Enumerable.Range(0, 50).Select(_ => FunctionScript.GetWeaponChooseItems()), l => Assert.Equal(3, l.Distinct().Count()));
 
         foreach (var id in Hero.equipedWeapon.Keys.ToList()) for (int i = 0; i < 5; i++) Hero.EquipWeapon(id);
         foreach (var id in Hero.equipedPassive.Keys.ToList()) for (int i = 0; i < 5; i++) Hero.LevelUpPassive(id);

@@ -23,17 +23,20 @@ public static class BattleScene
 
     public static readonly int[] EnemyIds = { 1001, 1002, 1003, 1004, 1005, 1101, 1102, 2001, 2002, 2003 };
 
-    // Boots scene 2 with gameStat Battle (ChangeScene's part) before the scene's Start messages run.
-    // preset defaults to the editor debug preset (tutorial off); build adds more scene objects.
-    public static GameManager Boot(Action<GameConfigData> preset = null, Action build = null)
+    // Boots the menu (scene 1), where progress acts on the save, then goes to battle as the Go button
+    // does (GameManager.ChangeScene). preset defaults to the editor debug preset (tutorial off); build
+    // adds more scene objects.
+    public static GameManager Boot(Action<GameConfigData> preset = null, Action build = null, Action progress = null)
     {
-        var gm = TestGame.Boot(2, preset, () =>
+        var gm = MenuTests.Boot(preset);
+        progress?.Invoke();
+        EngineHost.SetSceneBuilder(2, () =>
         {
-            UnityEngine.Object.FindObjectOfType<GameManager>().ChangeGameStat(GameStat.Battle);
             RegisterPrefabs();
             BuildScene();
             build?.Invoke();
         });
+        gm.ChangeScene(true);
         EngineHost.Step();
         return gm;
     }

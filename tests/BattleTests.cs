@@ -21,14 +21,21 @@ public class BattleTests
     [Fact]
     public void BattleStartsFromTheRoleAndShowsTimeLevelExpAndHelp()
     {
-        var gm = BattleScene.Boot(c => { c.SetEditorDebugMode(); c.isTutorial = true; });
+        // Role 2 (+10% coins) with the pick-range trait bought (+10%).
+        var gm = BattleScene.Boot(c => { c.SetEditorDebugMode(); c.isTutorial = true; }, progress: () =>
+        {
+            GameDataChanger.UnlockRole(2);
+            GameDataChanger.SetCurrentRole(2);
+            GameDataChanger.StudyMiji(9);
+        });
         Assert.Same(Hero, Player.instance);
-        Assert.Equal(1, Hero.info.id);
-        Assert.Equal(100f, Hero.maxHealth);
-        Assert.Equal(0.2f, Gd.tData.modifer.recover);
-        Assert.Equal(new[] { 1 }, Hero.equipedWeapon.Keys.ToArray());
-        Assert.Same(Hero.sRedneres[0], Hero.spriteRenderer);
-        Assert.False(Hero.sRedneres[1].gameObject.activeSelf);
+        Assert.Equal(2, Hero.info.id);
+        Assert.Equal(120f, Hero.maxHealth);
+        Assert.Equal((0.2f, 0.1f), (Gd.tData.modifer.recover, Gd.tData.modifer.coinRatio));
+        Assert.Equal(1.1f, Hero.expCollector.localScale.x, 3);
+        Assert.Equal(new[] { 2 }, Hero.equipedWeapon.Keys.ToArray());
+        Assert.Same(Hero.sRedneres[1], Hero.spriteRenderer);
+        Assert.False(Hero.sRedneres[0].gameObject.activeSelf);
 
         Assert.True(Tutorial.mainpanel.gameObject.activeSelf);
         EngineHost.RunFor(0.2f);
@@ -280,7 +287,7 @@ public class BattleTests
     [Fact]
     public void PauseFormListsGearTogglesSettingsResumesAndGivesUp()
     {
-        var gm = BattleScene.Boot();
+        var gm = BattleScene.Boot(progress: () => GameDataChanger.StudyMiji(1));
         Hero.LevelUpPassive(6);
         EngineHost.RunFor(2.05f);
         Form<BattleSceneForm>(UIFormInfo.BattleSceneForm).OnClickSettingBtn();
@@ -289,7 +296,7 @@ public class BattleTests
         Assert.Equal(0f, Time.timeScale);
         var icons = pause.contentParent.GetComponentsInChildren<UnityEngine.UI.Image>().Where(x => x.name == "Icon").Select(x => x.sprite.name);
         Assert.Equal(new[] { "刀光", "轻功" }, icons);
-        Assert.Equal(("100", "10", "+0%"), (pause.attriPack.healthTxt.text, pause.attriPack.spdTxt.text, pause.attriPack.dmgRatioTxt.text));
+        Assert.Equal(("100", "11", "+5%"), (pause.attriPack.healthTxt.text, pause.attriPack.spdTxt.text, pause.attriPack.dmgRatioTxt.text));
         Assert.True(pause.cheatBtn.gameObject.activeSelf);
         var p = Hero.transform.position;
         int n = Spawner.liveEnemies.Count;
