@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static BattleScene;
@@ -117,21 +118,24 @@ public class BattleLootTests
         EngineHost.RunFor(0.2f);
         Assert.Equal(2f, line.transform.position.x - at[0].x, 1);
         Assert.Equal(at[0].y, line.transform.position.y, 3);
-        Assert.True(axe.transform.position.y - at[1].y > 3f);
+        Assert.True(axe.transform.position.y - at[1].y > 1f);
         Assert.Equal(v.magnitude - 0.8f, boomerang.rb.velocity.magnitude, 1);
         Assert.Equal(0f, Vector2.Angle(v, boomerang.rb.velocity), 1);
         Assert.NotEqual(spin, pivot.eulerAngles.z);
         Assert.Equal(4, fan.Select(p => Mathf.Round(Mathf.Atan2(p.transform.position.y, p.transform.position.x) * 57.3f)).Distinct().Count());
 
         var dirs = new HashSet<(float, float)>();
+        float axeLow = float.MaxValue;
         for (int i = 0; i < 100 && ball.gameObject.activeSelf; i++)
         {
             EngineHost.Step();
+            if (axe.gameObject.activeSelf) axeLow = Mathf.Min(axeLow, axe.transform.position.y);
             dirs.Add((Mathf.Sign(ball.initDir.x), Mathf.Sign(ball.initDir.y)));
             Assert.InRange(ball.transform.position.x, -3.1f, 3.1f);
             Assert.InRange(ball.transform.position.y, -5.3f, 5.3f);
         }
         Assert.True(dirs.Count >= 2);
+        Assert.True(axeLow < Hero.transform.position.y);
 
         Hero.EquipWeapon(9);
         Assert.True(EngineHost.RunUntil(() => Live(9).Count == 1, 5.1f));
@@ -230,8 +234,12 @@ public class BattleLootTests
     public void ExpDropPulledInLevelsUpAndTheChosenPickApplies()
     {
         var gm = Start();
-        Drops.SpawnEXPDrop(6, new Vector2(1.2f, 0));
+        Dummy(1005, new Vector2(3.2f, 0));
+        Drops.SpawnEXPDrop(6, new Vector2(3.2f, 0));
         var drop = Drops.GetComponentInChildren<PlayerCollectableDrop>();
+        EngineHost.Step(2);
+        Assert.Same(Drops.transform, drop.transform.parent);
+        Hero.transform.position = new Vector3(2f, 0);
         EngineHost.Step(2);
         Assert.Same(Hero.expCollector, drop.transform.parent);
         Assert.Equal(1, Hero.Level);
@@ -345,7 +353,7 @@ public class BattleLootTests
     }
 
     [Fact]
-    public void EliteBoxPickedUpPausesOnLootBoxFormAndClaimPaysCoinsAndItem()
+    public void EliteBoxWalkedOntoPausesOnLootBoxFormAndClaimPaysCoinsAndItem()
     {
         var gm = Start();
         Hero.equipedWeapon[1].StopAllCo();
@@ -355,11 +363,13 @@ public class BattleLootTests
         var box = Drops.GetComponentInChildren<LootBox>();
         Assert.NotNull(box);
         int gold = Gd.baseInfo.gold;
-        Hero.transform.position = box.transform.position;
-        EngineHost.Step(2);
+        // The wider exp collector reaches the box first; the box waits for the player.
+        Stick.OnPointerDown(new PointerEventData(null) { position = new Vector2(300, 300) });
+        Stick.OnDrag(new PointerEventData(null) { position = new Vector2(300, 300) + (Vector2)box.transform.position.normalized * 200 });
+        Assert.True(EngineHost.RunUntil(() => gm.isPause, 3f));
+        Assert.True(Vector2.Distance(Hero.transform.position, box.transform.position) < 0.7f);
         var form = Form<LootBoxForm>(UIFormInfo.LootBoxForm);
         Assert.True(form.gameObject.activeSelf);
-        Assert.True(gm.isPause);
         Assert.False(box.gameObject.activeSelf);
         Assert.False(form.levelUpBtn.gameObject.activeSelf);
         Assert.Equal((DBase.AllWeapons[1].name, "等级: 2"), (form.mustItem.titleTxt.text, form.mustItem.levelTxt.text));

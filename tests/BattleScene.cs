@@ -4,11 +4,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using static TestGame;
 
-// The battle scene (build index 2) as the scene file holds it, and the prefabs its pools and forms load.
-// Layers are not simulated: the exp collector and the drag colliders carry their own kinematic body so their
-// overlaps reach only their own scripts (in the game the layer matrix keeps them apart from the player's).
+// The battle scene (build index 2) as the scene file holds it, the prefabs its pools and forms load, and the
+// layers and collision matrix of the project's physics settings. The exp collector and the drag colliders carry
+// their own kinematic body so their overlaps reach only their own scripts.
 public static class BattleScene
 {
+    public const int PlayerLayer = 8, CollectorLayer = 9, EnemyLayer = 10, ShotLayer = 11, DropLayer = 12, BoxLayer = 13, DragLayer = 14;
+
     public static Player Hero;
     public static PlayerCtrl Ctrl;
     public static DynamicJoystick Stick;
@@ -32,6 +34,12 @@ public static class BattleScene
         progress?.Invoke();
         EngineHost.SetSceneBuilder(2, () =>
         {
+            // Drops meet only the player and the collector, boxes only the player.
+            for (int l = 0; l < 32; l++)
+            {
+                Physics2D.IgnoreLayerCollision(DropLayer, l, l != PlayerLayer && l != CollectorLayer);
+                Physics2D.IgnoreLayerCollision(BoxLayer, l, l != PlayerLayer);
+            }
             RegisterPrefabs();
             BuildScene();
             build?.Invoke();
@@ -53,6 +61,13 @@ public static class BattleScene
         return go;
     }
 
+    static GameObject Go(string name, int layer, Transform parent = null)
+    {
+        var go = Go(name, parent);
+        go.layer = layer;
+        return go;
+    }
+
     static T Body<T>(GameObject go, bool kinematic = true) where T : Collider2D
     {
         var rb = go.AddComponent<Rigidbody2D>();
@@ -70,7 +85,7 @@ public static class BattleScene
         camGo.transform.position = new Vector3(0, 0, -10);
         camGo.AddComponent<CamFollow>();
 
-        var pgo = Go("Player");
+        var pgo = Go("Player", PlayerLayer);
         var body = Body<CircleCollider2D>(pgo);
         body.radius = 0.4f;
         Hero = pgo.AddComponent<Player>();
@@ -87,7 +102,7 @@ public static class BattleScene
         }
         Hero.sRedneres = sr.ToArray();
         Hero.spriteRenderer = sr[0];
-        var col = Go("ExpCollector", pgo.transform);
+        var col = Go("ExpCollector", CollectorLayer, pgo.transform);
         Body<CircleCollider2D>(col).radius = 1.5f;
         Hero.expCollector = col.transform;
         Go("RotateSource", pgo.transform);
@@ -97,7 +112,7 @@ public static class BattleScene
         Hero.fillImg = Child<Image>(bar.transform, "Fill");
         for (int i = 0; i < 4; i++)
         {
-            var d = Go("Drag" + i, pgo.transform);
+            var d = Go("Drag" + i, DragLayer, pgo.transform);
             Body<BoxCollider2D>(d).size = i < 2 ? new Vector2(0.2f, 20) : new Vector2(20, 0.2f);
             d.AddComponent<DragCollider>();
             Hero.dragColliders.Add(d.transform);
@@ -153,8 +168,9 @@ public static class BattleScene
         foreach (var id in EnemyIds)
             EngineHost.RegisterPrefab("Prefabs/Enemy/Enemy" + id, () =>
             {
-                var go = Go("Enemy" + id);
+                var go = Go("Enemy" + id, EnemyLayer);
                 var rb = go.AddComponent<Rigidbody2D>();
+                rb.gravityScale = 0;
                 var c = go.AddComponent<CircleCollider2D>();
                 c.radius = 0.3f;
                 Enemy e = id == 2002 ? go.AddComponent<Enemy2002>() : id > 2000 ? go.AddComponent<EnemyFlyinLine>() : go.AddComponent<Enemy>();
@@ -191,17 +207,17 @@ public static class BattleScene
         Proj<ProjectileBase>(18);
         EngineHost.RegisterPrefab("Prefabs/Projectile9_Missle", () =>
         {
-            var go = Go("Projectile9_Missle");
+            var go = Go("Projectile9_Missle", ShotLayer);
             var m = go.AddComponent<SubProjectile>();
             m.m_collider = Body<CircleCollider2D>(go);
             m.trail = go.AddComponent<TrailRenderer>();
             return go;
         });
 
-        Drop<PlayerCollectableDrop>("EXPDrop", (d, c) => d.collider2D = c);
-        Drop<PlayerCollectableDrop>("HealthDrop", (d, c) => d.collider2D = c);
-        Drop<LootBox>("LootBox", (d, c) => d.collider2D = c);
-        Drop<Rock>("Rock", (d, c) => { d.collider2D = c; ((CircleCollider2D)c).radius = 1f; });
+        Drop<PlayerCollectableDrop>("EXPDrop", DropLayer, (d, c) => d.collider2D = c);
+        Drop<PlayerCollectableDrop>("HealthDrop", DropLayer, (d, c) => d.collider2D = c);
+        Drop<LootBox>("LootBox", BoxLayer, (d, c) => d.collider2D = c);
+        Drop<Rock>("Rock", 0, (d, c) => { d.collider2D = c; ((CircleCollider2D)c).radius = 1f; });
 
         Form<BattleSceneForm>(UIFormInfo.BattleSceneForm, UILayer.Main, f =>
         {
@@ -296,7 +312,7 @@ public static class BattleScene
     static void Proj<T>(int id, Action<T, GameObject> wire = null, bool kinematic = true) where T : ProjectileBase =>
         EngineHost.RegisterPrefab("Prefabs/Projectile" + id, () =>
         {
-            var go = Go("Projectile" + id);
+            var go = Go("Projectile" + id, ShotLayer);
             Body<CircleCollider2D>(go, kinematic).radius = 0.3f;
             go.AddComponent<SpriteRenderer>();
             var p = go.AddComponent<T>();
@@ -304,10 +320,10 @@ public static class BattleScene
             return go;
         });
 
-    static void Drop<T>(string name, Action<T, Collider2D> wire) where T : MonoBehaviour =>
+    static void Drop<T>(string name, int layer, Action<T, Collider2D> wire) where T : MonoBehaviour =>
         EngineHost.RegisterPrefab("Prefabs/" + name, () =>
         {
-            var go = Go(name);
+            var go = Go(name, layer);
             var c = go.AddComponent<CircleCollider2D>();
             c.isTrigger = true;
             c.radius = 0.2f;

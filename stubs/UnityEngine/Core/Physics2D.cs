@@ -1,4 +1,5 @@
-// Stand-in for Unity (UnityEngine): plain 2D physics (bodies moved by velocity, trigger overlaps and their messages).
+// Stand-in for Unity (UnityEngine): plain 2D physics (bodies moved by velocity and gravity, trigger overlaps and their
+// messages, the layer collision matrix).
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +15,7 @@ namespace UnityEngine
         public float angularVelocity { get; set; }
         public RigidbodyType2D bodyType { get; set; } = RigidbodyType2D.Dynamic;
         public float mass { get; set; } = 1f;
+        public float gravityScale { get; set; } = 1f;
         public bool simulated { get; set; } = true;
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
@@ -47,17 +49,37 @@ namespace UnityEngine
         internal float Angle => transform.eulerAngles.z * Mathf.Deg2Rad;
     }
 
+    public static class Physics2D
+    {
+        // The project's layer collision matrix: bit b of ignored[a] set means layers a and b never meet.
+        internal static readonly uint[] ignored = new uint[32];
+        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) { ignored[layer1] |= 1u << layer2; ignored[layer2] |= 1u << layer1; }
+            else { ignored[layer1] &= ~(1u << layer2); ignored[layer2] &= ~(1u << layer1); }
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (ignored[layer1] & (1u << layer2)) != 0;
+    }
+
     internal static class Physics2DWorld
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
-        internal static void Reset() => touching.Clear();
+        internal static void Reset()
+        {
+            touching.Clear();
+            Array.Clear(Physics2D.ignored);
+            Physics2D.gravity = new Vector2(0, -9.81f);
+        }
 
         internal static void Step(float dt)
         {
             foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static) { rb.force = Vector2.zero; continue; }
-                if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += rb.force / rb.mass * dt;
+                if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += (rb.force / rb.mass + Physics2D.gravity * rb.gravityScale) * dt;
                 rb.force = Vector2.zero;
                 if (rb.velocity != Vector2.zero) rb.transform.position += (Vector3)(rb.velocity * dt);
                 if (rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
@@ -71,6 +93,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     if (!cols[i].isTrigger && !cols[j].isTrigger) continue;
+                    if (Physics2D.GetIgnoreLayerCollision(cols[i].gameObject.layer, cols[j].gameObject.layer)) continue;
                     if (sh[i].rb == null && sh[j].rb == null) continue;
                     if (sh[i].rb != null && sh[i].rb == sh[j].rb) continue;
                     if (Overlap(sh[i], sh[j])) now.Add(Key(cols[i], cols[j]));
