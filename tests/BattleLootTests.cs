@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static BattleScene;
@@ -364,8 +363,8 @@ public class BattleLootTests
         Assert.NotNull(box);
         int gold = Gd.baseInfo.gold;
         // The wider exp collector reaches the box first; the box waits for the player.
-        Stick.OnPointerDown(new PointerEventData(null) { position = new Vector2(300, 300) });
-        Stick.OnDrag(new PointerEventData(null) { position = new Vector2(300, 300) + (Vector2)box.transform.position.normalized * 200 });
+        Stick.OnPointerDown(At(new Vector2(300, 300)));
+        Stick.OnDrag(At(new Vector2(300, 300) + (Vector2)box.transform.position.normalized * 200));
         Assert.True(EngineHost.RunUntil(() => gm.isPause, 3f));
         Assert.True(Vector2.Distance(Hero.transform.position, box.transform.position) < 0.7f);
         var form = Form<LootBoxForm>(UIFormInfo.LootBoxForm);

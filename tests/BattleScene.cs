@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static TestGame;
 
@@ -53,6 +54,9 @@ public static class BattleScene
     public static void EndDeathClip(Enemy e) => e.GetComponentInChildren<AnimatorCallBack>(true).CallBack();
 
     public static T Form<T>(UIFormInfo f) where T : UIBase => UImanager.GetUI<T>(f);
+
+    // A touch at a screen position, as the joystick receives it.
+    public static PointerEventData At(Vector2 p) => new PointerEventData(null) { position = p };
 
     static GameObject Go(string name, Transform parent = null, params Type[] comps)
     {

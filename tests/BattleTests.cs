@@ -7,7 +7,6 @@ using static BattleScene;
 
 public class BattleTests
 {
-    static PointerEventData At(Vector2 p) => new PointerEventData(null) { position = p };
     static GameData Gd => GameManager.Instance.gd;
 
     static Enemy Spawn(int id, Vector2 pos)
