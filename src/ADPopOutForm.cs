@@ -71,8 +71,6 @@ public class ADPopOutForm : UIBase
 
     public override void OnClose(object userData = null)
     {
-        base.OnClose();
-
         // Any close, whether the reward was taken or refused, schedules the next popup adInterval
         // minutes from now.
         GameManager.Instance.SetDeadLine("ADEvent", FunctionScript.GetCurrentTime().AddMinutes(DBase.SValue.adInterval));

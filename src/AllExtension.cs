@@ -145,10 +145,9 @@ public static class AllExtension
 
     public static string ToSci(this int origin)
     {
-        // Thresholds use strict greater-than, so exactly 1,000,000 falls through to the K branch
-        // and prints "1000K"; 2,500,000 prints "2.50M", 150,000,000 prints "150M".
+        // Exactly 1,000,000 prints "1.00M", 2,500,000 prints "2.50M", 150,000,000 prints "150M".
         var temp = origin / 1e6f;
-        if (temp > 1)
+        if (temp >= 1)
         {
             if (temp >= 100)
             {
@@ -227,6 +226,9 @@ public static class AllExtension
 
     public static void ColorTune(this Text text, Color tunedCol, float duration = 0.5f, Action completeAct = null)
     {
+        // A tune still running is completed first, so its tint is not taken as the colour to
+        // return to.
+        text.DOKill(true);
         var origin = text.color;
         text.color = tunedCol;
         text.DOColor(origin, duration).SetEase(Ease.InCubic)
@@ -401,8 +403,8 @@ public static class AllExtension
         // The control point sits at the midpoint, pushed perpendicular to the path by
         // offsetStrength times the path length.
         Vector2 middlePoint = (startPoint + endPoint) / 2f + (temp) * offsetStrength;
-        // Time steps by frame, so the last sample is usually just short of amount 1; the target
-        // may stop slightly before endPoint.
+        // Time steps by frame, so the last sample is usually just short of amount 1; the target is
+        // put on endPoint once the loop ends.
         while (currentTime <= moveTime)
         {
             var amount = currentTime / moveTime;
@@ -422,6 +424,7 @@ public static class AllExtension
             yield return null;
         }
 
+        target.transform.position = endPoint;
         endAction?.Invoke();
     }
 
@@ -440,9 +443,8 @@ public static class AllExtension
             var tempEndPoint = endTrans.position + offset;
             var dir = (Vector2)(tempEndPoint - startPoint);
             var temp = new Vector3(dir.y, -dir.x, 0);
-            // The midpoint uses the target position without the offset, while the end point
-            // includes it.
-            Vector2 middlePoint = (startPoint + endTrans.position) / 2f + (temp) * offsetStrength;
+            // The midpoint, like the end point, includes the offset.
+            Vector2 middlePoint = (startPoint + tempEndPoint) / 2f + (temp) * offsetStrength;
             var amount = currentTime / moveTime;
             var pos = (Vector3)Bezier.GetV3Point(startPoint, middlePoint, tempEndPoint, amount);
             target.transform.position = pos;
@@ -458,6 +460,7 @@ public static class AllExtension
             yield return null;
         }
 
+        target.transform.position = endTrans.position + offset;
         endAction?.Invoke();
     }
 

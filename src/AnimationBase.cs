@@ -863,8 +863,8 @@ public class AnimationBase : Singleton<AnimationBase>
             }
         }
 
-        // The first free slot is used. If all slots are busy, slot 0 is taken over without
-        // stopping the run already in it.
+        // The first free slot is used. If all slots are busy, the run in slot 0 is stopped and
+        // its slot taken over.
         int chosenNo = 0;
         for (int i = 0; i < poolSize; i++)
         {
@@ -873,6 +873,10 @@ public class AnimationBase : Singleton<AnimationBase>
                 chosenNo = i;
                 break;
             }
+        }
+        if (stringContent[chosenNo] != "")
+        {
+            StopTyping(textpool[chosenNo], false);
         }
 
         stringContent[chosenNo] = content;
@@ -913,6 +917,9 @@ public class AnimationBase : Singleton<AnimationBase>
                 }
 
                 styleString.Add(valueStr);
+                // The character after the tag now stands at i, so it is looked at again: it may
+                // open the next tag.
+                i--;
             }
         }
 
@@ -921,7 +928,8 @@ public class AnimationBase : Singleton<AnimationBase>
         string endStr = "";
         while (charNo < content.Length)
         {
-            if (stylePoint.Count > 0 && charNo == stylePoint[0])
+            // A closing tag and the next opening tag can stand at the same character.
+            while (stylePoint.Count > 0 && charNo == stylePoint[0])
             {
                 // At an opening tag, the closing tag is kept in endStr. Every partial frame can
                 // then add it and stay valid rich text while typing inside a styled run.

@@ -99,6 +99,11 @@ public class EnemySpawner : MonoBehaviour
                 UImanager.GetUI<BattleSceneForm>(UIFormInfo.BattleSceneForm).UpdateTime(min,seconds);
                 UpdateAct?.Invoke();
             }
+            else
+            {
+                // Out of battle the loop waits a frame, so it never spins without yielding.
+                yield return null;
+            }
         }
     }
 

@@ -69,7 +69,8 @@ public static class EventManager
 
         var events = registedEvents[code];
 
-        if (events.Count == 1)
+        // The code is dropped only when its last listener is the one removed.
+        if (events.Count == 1 && events[0] == mono)
         {
             registedEvents.Remove(code);
         }
@@ -97,7 +98,8 @@ public static class EventManager
             return;
         }
 
-        foreach (var item in registedEvents[code])
+        // A copy is walked, so a listener may register or remove itself while it handles the event.
+        foreach (var item in registedEvents[code].ToList())
         {
             item.Execute(code,args);
         }

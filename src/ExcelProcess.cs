@@ -32,10 +32,11 @@ public class ExcelProcess
             File.Delete(copyPath);
         }     
         File.Copy(path, path + "Temp");
-        FileStream stream = File.Open(copyPath, FileMode.Open, FileAccess.Read, FileShare.Read);
+        using FileStream stream = File.Open(copyPath, FileMode.Open, FileAccess.Read, FileShare.Read);
         // Only the OpenXml (.xlsx) format is read; the whole workbook is loaded into memory before
-        // the stream closes and the copy is deleted.
-        DataSet result = ExcelReaderFactory.CreateOpenXmlReader(stream).AsDataSet();
+        // the stream closes and the copy is deleted. Both are closed even if the read throws.
+        using IExcelDataReader reader = ExcelReaderFactory.CreateOpenXmlReader(stream);
+        DataSet result = reader.AsDataSet();
         stream.Close();
         File.Delete(copyPath);
         AnalyzeExcelData(result , isOnlyCreateScripts, tableCounts, dataFileType);
@@ -120,11 +121,9 @@ public class ExcelProcess
         int valueColumn = 0;
         for (int i = 0; i < columnNum; i++)
         {
-            // An empty row-0 cell skips this column and, through the extra increment, the next one
-            // as well.
+            // An empty row-0 cell skips this column.
             if (rowCollection[0][i].ToString() == "")
             {
-                i++;
                 continue;
             }
 

@@ -17,7 +17,8 @@ public static class FunctionScript
         string originStr = "";
         if (origin.Days * 24 + origin.Hours > 0)
         {
-            originStr += string.Format("{0}{1}{2}", origin.Hours < 10 ? "0" : "", origin.Hours, isChineseChar ? "时" : ":");
+            // Whole days count as hours, so 25 hours prints 25.
+            originStr += string.Format("{0}{1}{2}", origin.Days * 24 + origin.Hours < 10 ? "0" : "", origin.Days * 24 + origin.Hours, isChineseChar ? "时" : ":");
         }
         originStr += string.Format("{0}{1}{2}", origin.Minutes < 10 ? "0" : "", origin.Minutes, isChineseChar ? "分" : "");
         if(shownSec)
@@ -196,8 +197,8 @@ public static class FunctionScript
                 else
                 {
                     // A weapon with a base needs that weapon at its last listed level plus the
-                    // matching passive; once those hold, it is added here and added again below if
-                    // a weapon slot is free, which doubles its chance.
+                    // matching passive; once those hold, it is added here once, as it takes its
+                    // base's slot. Any other weapon is added if a weapon slot is free.
                     if (DBase.AllWeapons[key].needWeapon > 0)    //需要基础武器的武器 需要拥有前置武器 并且前置武器满级
                     {
                         if (!p.equipedWeapon.ContainsKey(DBase.AllWeapons[key].needWeapon)
@@ -209,8 +210,7 @@ public static class FunctionScript
                         }
                         emptyList.Add(new WeaponChooseArgs(key, true));
                     }
-
-                    if (p.equipedWeapon.Count < DBase.SValue.maxWeapons)  //小于上限 可以抽到
+                    else if (p.equipedWeapon.Count < DBase.SValue.maxWeapons)  //小于上限 可以抽到
                     {
                         emptyList.Add(new WeaponChooseArgs(key, true));
                     }

@@ -111,8 +111,8 @@ public class GameManager : Singleton<GameManager>
     private IEnumerator LoadDataCo()
     {
         // Waits 4 s for the main file. If it has not finished, the backup is loaded instead, and
-        // after 2 more seconds loading is marked finished whatever the outcome. If the first
-        // thread finishes late, both loads may still write gd.
+        // after 2 more seconds loading is marked finished whatever the outcome. Only the first
+        // load to finish before that mark reaches gd.
         new Thread(SaveLoadManager.LoadData).Start();
         yield return new WaitForSeconds(4);
         if (!finishLoadProcess)
@@ -120,7 +120,7 @@ public class GameManager : Singleton<GameManager>
             new Thread(SaveLoadManager.LoadBackUpData).Start();
         }
         yield return new WaitForSeconds(2);
-        finishLoadProcess = true;
+        lock (SaveLoadManager.loadLock) finishLoadProcess = true;
     }
 
     private IEnumerator FinishInit()

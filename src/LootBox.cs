@@ -13,11 +13,10 @@ public class LootBox : MonoBehaviour
     {
         if(Singleton<GameManager>.Instance.isPause)
             return;
-        // The collider turns off on the first touch by anything, so if a non-player touches it
-        // first, the box can no longer be collected.
-        collider2D.enabled = false;
+        // Only the player's touch collects the box and turns its collider off.
         if (other.GetComponent<Player>())
         {
+            collider2D.enabled = false;
             isCollected = true;
             Singleton<UImanager>.Instance.OpenUIForm(UIFormInfo.LootBoxForm);
             onCollectAct?.Invoke(this);

@@ -9,7 +9,7 @@ using Random = UnityEngine.Random;
 
 public class LootBoxForm : UIBase
 {
-    [SerializeField]
+    [Serializable]
     public class LootItem
     {
         public Text titleTxt;

@@ -8,6 +8,7 @@ public class MenuForm : UIBase
     /// The shown amount, which the tween moves toward gd.Money.
     /// </summary>
     int moneyCache;
+    private Tween moneyTween;
 
     public Transform bottomPanel, topModule;
 
@@ -77,7 +78,8 @@ public class MenuForm : UIBase
     void UpdateMoney(bool isNeedAnim = true)
     {
         // No animation when the amount is unchanged or when opening; the tween counts from the
-        // shown value to gd.Money over 1s.
+        // shown value to gd.Money over 1s, and a count still running is stopped first.
+        moneyTween.Kill();
         if (!isNeedAnim || gd.Money == moneyCache)
         {
             moneyCache = gd.Money;
@@ -85,7 +87,7 @@ public class MenuForm : UIBase
         }
         else
         {
-            DOTween.To(() =>
+            moneyTween = DOTween.To(() =>
             {
                 return moneyCache;
             }, x =>

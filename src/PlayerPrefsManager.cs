@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public static class PlayerPrefsManager
@@ -79,9 +80,9 @@ public static class PlayerPrefsManager
 
    public static void SetSignInDate(DateTime date)
    {
-      // Stored with the current culture's format, and DateTime.Parse reads it back, so the read
-      // depends on the same culture.
-      var dateString = date.ToString();
+      // Stored in the invariant culture's format, which DateTime.Parse reads back whatever the
+      // device's culture is now.
+      var dateString = date.ToString(CultureInfo.InvariantCulture);
       if (!AllExtension.IsNullOrEmpty(dateString))
       {
          PlayerPrefs.SetString(SIGNDATE_KEY, dateString);
@@ -96,7 +97,7 @@ public static class PlayerPrefsManager
    {
       if (hasSignInDateKey())
       {
-         return DateTime.Parse(PlayerPrefs.GetString(SIGNDATE_KEY));
+         return DateTime.Parse(PlayerPrefs.GetString(SIGNDATE_KEY), CultureInfo.InvariantCulture);
       }
       else
       {

@@ -13,6 +13,11 @@ public class Projectile10 : ProjectileBase
 
     public override void Collect()
     {
+        // Collected once: FixedUpdate keeps calling this while the particles fade, and the hit
+        // list is no longer cleared, so the area stops hurting what it already hit.
+        if (refreshDmgCoroutine == null) return;
+        StopCoroutine(refreshDmgCoroutine);
+        refreshDmgCoroutine = null;
         StartCoroutine(CollectCo());
     }
 

@@ -47,7 +47,7 @@ public class SEToastTool : MonoBehaviour
         if(wordsLen>10)
         {
             // Rows of ten characters: 25 characters give 3 rows of 10, so the panel is 600 by 250.
-            hang= (wordsLen / 10) +1;
+            hang= (wordsLen + 9) / 10;
             col=10;
         }else
         {

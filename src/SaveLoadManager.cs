@@ -11,6 +11,12 @@ public static class SaveLoadManager
 
     public static bool isLoad;
 
+    /// <summary>
+    /// Held while a load is applied or loading is marked finished, so that only the first load
+    /// reaches gd and none comes after the game has started from it.
+    /// </summary>
+    public static readonly object loadLock = new object();
+
     #region 存
 
     
@@ -60,7 +66,8 @@ public static class SaveLoadManager
 
     /// <summary>
     /// Runs on a worker thread started by GameManager. The flag tells the waiting coroutine that
-    /// the main file loaded; the backup is then refreshed from that file.
+    /// the main file loaded; the backup is then refreshed from that file. A load that comes after
+    /// loading has finished is dropped.
     /// </summary>
     public static void LoadData()
     {
@@ -68,9 +75,13 @@ public static class SaveLoadManager
         {
             Debug.Log("找到存档 准备读取存档");
             SavedData sd = SerilizationTool.JsonDeserilize<SavedData>("Save",persistentDataPath);
-            GameManager.Instance.gd.LoadData(sd);
-            Debug.Log("<color=cyan>读取主存档完毕</color>");
-            GameManager.Instance.finishLoadProcess = true;
+            lock (loadLock)
+            {
+                if (GameManager.Instance.finishLoadProcess) return;
+                GameManager.Instance.gd.LoadData(sd);
+                Debug.Log("<color=cyan>读取主存档完毕</color>");
+                GameManager.Instance.finishLoadProcess = true;
+            }
             //读出来之后存个备份
             BackUpSaveData();
         }
@@ -85,11 +96,16 @@ public static class SaveLoadManager
         try
         {
             Debug.Log("主文档出错 读取后备存档");
-            // Like the main load, this runs on a worker thread and sets finishLoadProcess when done.
+            // Like the main load, this runs on a worker thread, sets finishLoadProcess when done and
+            // is dropped if loading has already finished.
             SavedData sd = SerilizationTool.JsonDeserilize<SavedData>("Save_BackUp",persistentDataPath);
-            GameManager.Instance.gd.LoadData(sd);
-            Debug.Log("<color=cyan>读取后备存档完毕</color>");
-            GameManager.Instance.finishLoadProcess = true;
+            lock (loadLock)
+            {
+                if (GameManager.Instance.finishLoadProcess) return;
+                GameManager.Instance.gd.LoadData(sd);
+                Debug.Log("<color=cyan>读取后备存档完毕</color>");
+                GameManager.Instance.finishLoadProcess = true;
+            }
         }
         catch (Exception e)
         {

@@ -23,9 +23,9 @@ public class SerilizationTool : MonoBehaviour
         {
             path = xmlFilePath;
         }
-        FileStream fileStream = new FileStream(path + "/" + fileName + ".xml", FileMode.Create, FileAccess.ReadWrite);
+        using FileStream fileStream = new FileStream(path + "/" + fileName + ".xml", FileMode.Create, FileAccess.ReadWrite);
         //创建流写入器
-        StreamWriter streamWriter = new StreamWriter(fileStream, System.Text.Encoding.UTF8);
+        using StreamWriter streamWriter = new StreamWriter(fileStream, System.Text.Encoding.UTF8);
         //创建序列化对象
         XmlSerializer xmlSerializer = new XmlSerializer(testSerilize.GetType());
         //序列化操作
@@ -47,11 +47,11 @@ public class SerilizationTool : MonoBehaviour
         {
             path = xmlFilePath;
         }
-        FileStream fileStream = new FileStream(path + "/" + fileName + ".xml", FileMode.Open, FileAccess.ReadWrite);
+        using FileStream fileStream = new FileStream(path + "/" + fileName + ".xml", FileMode.Open, FileAccess.ReadWrite);
 
         XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
 
-        XmlReader xmlReader = XmlReader.Create(fileStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
+        using XmlReader xmlReader = XmlReader.Create(fileStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
         var returnValues = (T)xmlSerializer.Deserialize(xmlReader);
 
         fileStream.Close();
@@ -94,7 +94,7 @@ public class SerilizationTool : MonoBehaviour
         {
             path = StreamingFilePath;
         }
-        FileStream file = new FileStream(path + "/" + fileName + ".bytes", FileMode.Create, FileAccess.ReadWrite);
+        using FileStream file = new FileStream(path + "/" + fileName + ".bytes", FileMode.Create, FileAccess.ReadWrite);
         BinaryFormatter binaryFormatter = new BinaryFormatter();
         binaryFormatter.Serialize(file, seriLizedClass);
 
@@ -107,7 +107,12 @@ public class SerilizationTool : MonoBehaviour
     /// <returns></returns>
     public static bool HasBinaryFile(string fileName, string path = null)
     {
-        path = GetPathForWWWLoad(path);
+        // A folder path, not the URL that WWW loads from: the default is where BinarySerilize
+        // writes.
+        if (path.IsNullOrEmpty())
+        {
+            path = StreamingFilePath;
+        }
         return File.Exists(path + "/" + fileName + ".bytes");
     }
 
@@ -125,8 +130,8 @@ public class SerilizationTool : MonoBehaviour
             path = StreamingFilePath;
         }
         fileName += GameManager.Instance.gameConfig.isEncryptSaveData ? "" : "_Debug";
-        FileStream file = new FileStream(path + "/" + fileName + ".json", FileMode.Create, FileAccess.ReadWrite);
-        StreamWriter streamWriter = new StreamWriter(file, System.Text.Encoding.UTF8);
+        using FileStream file = new FileStream(path + "/" + fileName + ".json", FileMode.Create, FileAccess.ReadWrite);
+        using StreamWriter streamWriter = new StreamWriter(file, System.Text.Encoding.UTF8);
         var classString = JsonConvert.SerializeObject(seriLizedClass);
 
         if (GameManager.Instance.gameConfig.isEncryptSaveData)
@@ -156,8 +161,8 @@ public class SerilizationTool : MonoBehaviour
 
         fileName += GameManager.Instance.gameConfig.isEncryptSaveData ? "" : "_Debug";
 
-        FileStream file = new FileStream(path + "/" + fileName + ".json", FileMode.Open, FileAccess.ReadWrite);
-        StreamReader streamReader = new StreamReader(file);
+        using FileStream file = new FileStream(path + "/" + fileName + ".json", FileMode.Open, FileAccess.ReadWrite);
+        using StreamReader streamReader = new StreamReader(file);
         string jsonString = streamReader.ReadToEnd();
         if (GameManager.Instance.gameConfig.isEncryptSaveData)
         {
@@ -195,7 +200,8 @@ public class SerilizationTool : MonoBehaviour
         }
         else
         {
-            path = "file:///" + path;
+            // Ends with a separator like the package folder above, as the file name follows.
+            path = "file:///" + path + "/";
         }
         return path;
     }

@@ -110,7 +110,7 @@ public class Sound : Singleton<Sound>
         set
         {
             musicVolume = value;
-            m_bgMusic.volume = value;
+            m_bgMusic.volume = isMute ? 0 : value;
         }
     }
 
@@ -144,7 +144,7 @@ public class Sound : Singleton<Sound>
                     StopBgMusic();
                     m_bgMusic.clip = clip;
                     m_bgMusic.Play();
-                    m_bgMusic.DOFade(isAdMute == true ? 0 : musicVolume, 2);
+                    m_bgMusic.DOFade(isAdMute == true || isMute ? 0 : musicVolume, 2);
                     Resources.UnloadAsset(oldClip);
                 });
             }
@@ -152,7 +152,7 @@ public class Sound : Singleton<Sound>
             {
                 m_bgMusic.clip = clip;
                 m_bgMusic.Play();
-                m_bgMusic.volume = isAdMute == true ? 0 : musicVolume;
+                m_bgMusic.volume = isAdMute == true || isMute ? 0 : musicVolume;
             }
         }
         else
@@ -201,7 +201,7 @@ public class Sound : Singleton<Sound>
             // 3. 播放  
             if (source.clip != clip)
                 source.clip = clip;
-            source.volume = isAdMute == true ? 0 : soundVolume;
+            source.volume = isAdMute == true || isMute ? 0 : soundVolume;
             source.Play();
         }
         return source;
@@ -227,7 +227,7 @@ public class Sound : Singleton<Sound>
             // 3. 播放  
             if (source.clip != clip)
                 source.clip = clip;
-            source.volume = isAdMute == true ? 0 : soundVolume;
+            source.volume = isAdMute == true || isMute ? 0 : soundVolume;
             source.Play();
         }
     }
@@ -261,7 +261,7 @@ public class Sound : Singleton<Sound>
     {
         if (isFadeIn == true)
         {
-            m_bgMusic.DOFade(musicVolume, 0.5f).SetUpdate(true);
+            m_bgMusic.DOFade(isMute ? 0 : musicVolume, 0.5f).SetUpdate(true);
         }
         else
         {

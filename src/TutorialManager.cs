@@ -249,12 +249,11 @@ public class TutorialManager : Singleton<TutorialManager> {
                 entry.eventID = EventTriggerType.PointerDown;
                 entry.callback.AddListener((data) => { OnEventTriggerDown(); });
                 tmpEventTrigger.triggers.Add(entry);
-                // Uses tmpTranParent from the previous highlight before it is reassigned on the
-                // next line.
+                // The layout is turned off on the parent the trigger is taken from.
+                tmpTranParent = tmpEventTrigger.transform.parent;
                 if(tmpTranParent.GetComponent<LayoutGroup>() != null) {
                     tmpTranParent.GetComponent<LayoutGroup>().enabled = false;
                 }
-                tmpTranParent = tmpEventTrigger.transform.parent;
                 tmpSiblingOrder = tmpEventTrigger.transform.GetSiblingIndex();
                 tmpEventTrigger.transform.SetParent(mask.transform);
                 tmpEventTrigger.transform.SetAsFirstSibling();

@@ -24,6 +24,7 @@ public class UIFloatingTextCtrl : UIBase
         textCols.Add(4, Color.yellow);
         textCols.Add(5, AllExtension.HexToColor("#FFEFA5"));
         txtPool.Enqueue(templateTxt);
+        templateTxt.onCollectAct = CollectTxt;
         templateTxt.gameObject.SetActive_Check(false);
     }
 
@@ -71,8 +72,7 @@ public class UIFloatingTextCtrl : UIBase
     {
         if (txtPool.Count <= 0)
         {
-            // Clones are wired to return themselves to the pool. The template entry has no
-            // callback set here.
+            // Clones are wired to return themselves to the pool, as the template is in Init.
             var txtObj = GameObject.Instantiate(templateTxt.gameObject, transform);
             txtObj.gameObject.SetActive_Check(true);
             txtObj.name = "FloatingTxt";

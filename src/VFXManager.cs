@@ -45,6 +45,9 @@ public class VFXManager : MonoBase
             tmpVfx.transform.localPosition = Vector3.zero;
         }
         else if(vfxPrefabs_UI.ContainsKey(name)) {
+            // A pooled UI effect keeps its parent, so it may have been destroyed with it.
+            while(vfxPools_UI.ContainsKey(name) && vfxPools_UI[name].Count > 0 && !vfxPools_UI[name].Peek())
+                vfxPools_UI[name].Dequeue();
             if(vfxPools_UI.ContainsKey(name) == false || vfxPools_UI[name].Count <= 0) {
                 tmpVfx = GameObject.Instantiate(vfxPrefabs_UI[name]).GetComponent<VFXController>();
                 tmpVfx.Init();
@@ -85,6 +88,9 @@ public class VFXManager : MonoBase
             tmpVfx.transform.localScale = Vector3.one;
         }
         else if(vfxPrefabs_UI.ContainsKey(name)) {
+            // A pooled UI effect keeps its parent, so it may have been destroyed with it.
+            while(vfxPools_UI.ContainsKey(name) && vfxPools_UI[name].Count > 0 && !vfxPools_UI[name].Peek())
+                vfxPools_UI[name].Dequeue();
             if(vfxPools_UI.ContainsKey(name) == false || vfxPools_UI[name].Count <= 0) {
                 tmpVfx = GameObject.Instantiate(vfxPrefabs_UI[name]).GetComponent<VFXController>();
                 tmpVfx.Init();
@@ -114,7 +120,7 @@ public class VFXManager : MonoBase
                 vfxPools.Add(vfx.vFXName, tmpQueue);
             }
             // World effects are parented back under the manager; UI effects keep their current
-            // parent while they sit in the pool.
+            // parent while they sit in the pool, and are left out when that parent is destroyed.
             vfx.transform.SetParent(transform);
         }
         else if(vfxPrefabs_UI.ContainsKey(vfx.vFXName)) {

@@ -33,20 +33,21 @@ public class Weapon_11 : Weapon
 
     /// <summary>
     /// Bounces the projectile off the edges of the screen-sized box around the player by flipping
-    /// its direction axis.
+    /// its direction axis, when it is beyond an edge and still heading away from the player.
     /// </summary>
     private void OnUpdate(ProjectileBase baseProjectile)
     {
         var projectile = baseProjectile as Projectile11;
         // Edge checks use the half-sizes measured when the weapon was equipped, so a later resize
         // does not change them.
-        if (Mathf.Abs(projectile.transform.position.x - player.transform.position.x) > weight)
+        var offset = projectile.transform.position - player.transform.position;
+        if (Mathf.Abs(offset.x) > weight && offset.x * projectile.initDir.x > 0)
         {
             projectile.initDir = projectile.initDir.WithV2(x: -projectile.initDir.x);
             projectile.MoveAlong(projectile.initDir);
         }
 
-        if (Mathf.Abs(projectile.transform.position.y - player.transform.position.y) > height)
+        if (Mathf.Abs(offset.y) > height && offset.y * projectile.initDir.y > 0)
         {
             projectile.initDir = projectile.initDir.WithV2(y: -projectile.initDir.y);
             projectile.MoveAlong(projectile.initDir);

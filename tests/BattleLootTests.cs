@@ -135,6 +135,15 @@ public class BattleLootTests
         }
         Assert.True(dirs.Count >= 2);
         Assert.True(axeLow < Hero.transform.position.y);
+        // Beyond an edge and already heading back, the ball keeps its way while the player moves off.
+        ball = (Projectile11)Next(11);
+        ball.transform.position = Hero.transform.position + new Vector3(3.5f, 0);
+        ball.initDir = new Vector2(-1, 0);
+        ball.MoveAlong(ball.initDir);
+        Hero.transform.position += new Vector3(-1, 0);
+        float x0 = ball.transform.position.x;
+        EngineHost.RunFor(0.3f);
+        Assert.True(ball.transform.position.x < x0 - 0.5f);
 
         Hero.EquipWeapon(9);
         Assert.True(EngineHost.RunUntil(() => Live(9).Count == 1, 5.1f));

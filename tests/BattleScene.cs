@@ -35,12 +35,9 @@ public static class BattleScene
         progress?.Invoke();
         EngineHost.SetSceneBuilder(2, () =>
         {
-            // Drops meet only the player and the collector, boxes only the player.
+            // Drops meet only the player and the collector.
             for (int l = 0; l < 32; l++)
-            {
                 Physics2D.IgnoreLayerCollision(DropLayer, l, l != PlayerLayer && l != CollectorLayer);
-                Physics2D.IgnoreLayerCollision(BoxLayer, l, l != PlayerLayer);
-            }
             RegisterPrefabs();
             BuildScene();
             build?.Invoke();

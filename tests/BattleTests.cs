@@ -7,6 +7,11 @@ using static BattleScene;
 
 public class BattleTests
 {
+    class LeavesOnEvent : MonoBase
+    {
+        public override void Execute(string eventcode, object args) => EventManager.RemoveEvent(eventcode, this);
+    }
+
     static GameData Gd => GameManager.Instance.gd;
 
     static Enemy Spawn(int id, Vector2 pos)
@@ -47,6 +52,9 @@ public class BattleTests
         Assert.True(hud.gameObject.activeSelf);
         EngineHost.RunFor(2.05f);
         Assert.Equal("时间: 02秒", hud.secTxt.text);
+        // Another object's removal leaves the HUD listening; a listener may leave while the event is sent.
+        EventManager.RemoveEvent(EventCode.OnGetEXP, Vfx);
+        EventManager.RegisterEvent(EventCode.OnGetEXP, new GameObject("Leaves").AddComponent<LeavesOnEvent>());
         Hero.LootExp(3);
         EngineHost.RunFor(0.6f);
         Assert.Equal(0.6f, hud.fillImg.fillAmount, 3);
@@ -151,6 +159,11 @@ public class BattleTests
         EngineHost.RunFor(15.1f);
         Assert.All(ring, e => Assert.Equal(EnemyStat.Die, e.m_Enstat));
         Assert.Empty(Spawner.liveEnemies.OfType<Enemy2002>());
+
+        // Out of battle the spawner waits instead of spinning.
+        GameManager.Instance.PauseGame(false, "test");
+        GameManager.Instance.ChangeGameStat(GameStat.Menu);
+        Assert.True(System.Threading.Tasks.Task.Run(() => EngineHost.RunFor(1.1f)).Wait(10000));
     }
 
     [Fact]
@@ -270,6 +283,15 @@ public class BattleTests
         Assert.Equal(VFXName.ReviveVFx, vfx.vFXName);
         EngineHost.RunFor(1.6f);
         Assert.False(vfx.gameObject.activeSelf);
+        // A pooled UI effect destroyed with its parent is not handed out again.
+        (Vfx.vfxPrefabs_UI, Vfx.vfxPrefabs) = (Vfx.vfxPrefabs, Vfx.vfxPrefabs_UI);
+        var panel = new GameObject("Panel", typeof(RectTransform));
+        Vfx.CreateVFX(panel.transform, VFXName.ReviveVFx);
+        EngineHost.RunFor(1.6f);
+        Object.Destroy(panel);
+        EngineHost.Step();
+        var again = Vfx.CreateVFX(hurt.transform, VFXName.ReviveVFx);
+        Assert.True(again && again.gameObject.activeInHierarchy);
 
         Spawner.min = 30;
         Hero.TakeDamage(1000, 0);

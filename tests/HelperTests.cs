@@ -229,6 +229,9 @@ public class HelperTests
         ab.StopTyping(u, true);
         Assert.Equal("", u.text);
         Assert.Single(done);
+        ab.TypeString(u, "<b>a</b><i>b</i>", 30);
+        EngineHost.Step(5);
+        Assert.Equal("<b>a</b><i>b</i><color=#ffffff00></color>", u.text);
         Assert.All(TestGame.Get<string[]>(ab, "stringContent"), s => Assert.Equal("", s));
     }
 
@@ -266,7 +269,7 @@ public class HelperTests
     [Fact]
     public void ValueHelpersFormatPickAndParse()
     {
-        Assert.Equal(new[] { "2.50M", "150M", "1000K", "1.50K", "250K", "999", "-5000" },
+        Assert.Equal(new[] { "2.50M", "150M", "1.00M", "1.50K", "250K", "999", "-5000" },
             new[] { 2500000, 150000000, 1000000, 1500, 250000, 999, -5000 }.Select(v => v.ToSci()));
         Assert.Equal("26%", 0.256f.ToPercentage());
         Assert.Equal(new Color(1, 0, 0, 128 / 255f), "#FF000080".HexToColor());
@@ -379,7 +382,7 @@ public class HelperTests
         done = false;
         target.TransformMoveByBezier(Vector3.zero, 0.25f, end, 1f, false, () => done = true, new Vector3(2, 0, 0));
         EngineHost.Step(4);
-        Near(0.5f * 2 + 0.25f * 2, 0.5f * 3.5f + 0.25f * 8, target.position);
+        Near(0.5f * 3 + 0.25f * 2, 0.5f * 3.5f + 0.25f * 8, target.position);
         end.position = new Vector3(4, 8, 0);
         EngineHost.Step(4);
         Near(6, 8, target.position);

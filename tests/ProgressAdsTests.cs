@@ -75,8 +75,12 @@ public class ProgressAdsTests
         gm.isInit = gm.finishLoadProcess = false;
         gm.StartCoroutine((IEnumerator)Call(gm, "LoadDataCo"));
         gm.StartCoroutine((IEnumerator)Call(gm, "FinishInit"));
-        Assert.True(SpinWait.SpinUntil(() => gm.finishLoadProcess && File.Exists(SaveFile("Save_BackUp_Debug"))
-            && File.ReadAllText(SaveFile("Save_Debug")) == File.ReadAllText(SaveFile("Save_BackUp_Debug")), 5000));
+        // The backup is read once the loading thread has finished copying it.
+        Assert.True(SpinWait.SpinUntil(() =>
+        {
+            try { return gm.finishLoadProcess && File.ReadAllText(SaveFile("Save_Debug")) == File.ReadAllText(SaveFile("Save_BackUp_Debug")); }
+            catch (IOException) { return false; }
+        }, 5000));
         Assert.True(EngineHost.RunUntil(() => gm.isInit, 1f));
         Assert.Equal(250, gm.gd.Money);
         Assert.InRange(gm.gd.PlayTime, 30 * 60 - 5, 30 * 60 + 5);
@@ -107,6 +111,12 @@ public class ProgressAdsTests
         var menu = UImanager.GetUI<MenuForm>(UIFormInfo.MenuForm);
         Assert.Equal("40", menu.moneyTxt.text);
         Assert.Equal(DBase.AllRoles[2].name, menu.protraitImg.sprite.name);
+
+        // The main file's load, finishing after the game started from the backup, is dropped.
+        GameDataChanger.ChangeGold(5, "test");
+        File.WriteAllText(SaveFile("Save"), text);
+        SaveLoadManager.LoadData();
+        Assert.Equal(45, gm.gd.Money);
     }
 
     [Fact]
@@ -127,6 +137,14 @@ public class ProgressAdsTests
         Assert.Equal(2, FunctionScript.GetOfflineTimeToInt(TimeType.Hour));
         SaveLoadManager.SaveData();
         Assert.Equal(0, FunctionScript.GetOfflineTimeToInt(TimeType.Minute));
+
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        var day = new DateTime(2026, 3, 4, 15, 6, 7);
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+        PlayerPrefsManager.SetSignInDate(day);
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(day, PlayerPrefsManager.GetSignInDate()); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -56,6 +56,16 @@ public class SoundTests
         Assert.True(Effects.All(a => a.volume == 0) && music.volume == 0);
         s.SetAdMute(false);
         Assert.Equal(0f, music.volume);
+        Assert.Equal(0f, s.PlaySfx("ui_click").volume);
+        s.PlaySfx("ui_open", 0.5f);
+        Assert.All(Effects.Where(a => a.isPlaying), a => Assert.Equal(0f, a.volume));
+        FunctionScript.PlaySAM(29);
+        EngineHost.RunFor(4.5f);
+        Assert.Equal(("bgm_battle", 0f), (music.clip.name, music.volume));
+        s.FadeMusic(true);
+        s.MusicVolume = 1;
+        EngineHost.RunFor(0.6f);
+        Assert.Equal(0f, music.volume);
         s.SetNormalMute(false);
         Assert.True(Effects.All(a => a.volume == 0.5f) && music.volume == 1f);
 

@@ -126,10 +126,11 @@ public class TablesTests
             Assert.Contains("public class SAMInfo", File.ReadAllText(dir + "/Scripts/AllDataStruct.cs"));
             Assert.DoesNotContain("Monster", File.ReadAllText(dir + "/Scripts/AllDataStruct.cs"));
 
-            var sam = SerilizationTool.BinaryDeSerilize<AllSAMStruct>("SAM_data", dir + "/assets/").items;
+            Assert.True(SerilizationTool.HasBinaryFile("SAM_data", dir + "/assets") && SerilizationTool.HasBinaryFile("SValue_data"));
+            var sam = SerilizationTool.BinaryDeSerilize<AllSAMStruct>("SAM_data", dir + "/assets").items;
             Assert.Equal(new[] { (7, "a b", 2), (8, "", 0) }, sam.Select(s => (s.id, s.name, s.type)));
 
-            var sv = SerilizationTool.BinaryDeSerilize<SValue>("SValue_data", dir + "/assets/");
+            var sv = SerilizationTool.BinaryDeSerilize<SValue>("SValue_data", dir + "/assets");
             Assert.Equal((4, 0, 0.25f, 7, 0), (sv.maxWeapons, sv.maxPassive, sv.expDropRate, sv.adGold, sv.adInterval));
             Assert.Equal(new[] { 3, 4, 5 }, sv.lootBoxRewardCoin);
             Assert.Equal(new[] { 0.5f, 2f }, sv.levelUpPara);
