@@ -79,7 +79,7 @@ public class MenuForm : UIBase
     {
         // No animation when the amount is unchanged or when opening; the tween counts from the
         // shown value to gd.Money over 1s, and a count still running is stopped first.
-        moneyTween.Kill();
+        moneyTween?.Kill();
         if (!isNeedAnim || gd.Money == moneyCache)
         {
             moneyCache = gd.Money;
