@@ -189,7 +189,7 @@ public class Enemy : Entity
     {
         // Direction is not normalised, so the push grows with distance: 3 units away, factor 70,
         // force 1 gives 210.
-        Vector2 moveDirection = (Vector2)((this.transform.position - player.transform.position)* forceModifier * pushForce);
+        Vector2 moveDirection = (this.transform.position - player.transform.position)* forceModifier * pushForce;
         rb.AddForce(moveDirection);
     }
 

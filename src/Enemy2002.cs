@@ -7,16 +7,16 @@ using UnityEngine;
 /// </summary>
 public class Enemy2002 : Enemy
 {
-    public void SelfKillCountDown(int num)
+    public void SelfKillCountDown(int seconds)
     {
-        // After num seconds the enemy dies as if killed, with the usual drops.
-        StartCoroutine(CountDownCo(num));
+        // After that many seconds the enemy dies as if killed, with the usual drops.
+        StartCoroutine(CountDownCo(seconds));
     }
 
-    IEnumerator CountDownCo(int num)
+    IEnumerator CountDownCo(int seconds)
     {
         
-        yield return new WaitForSeconds(num);
+        yield return new WaitForSeconds(seconds);
         StartDieAnim();
     }
     

@@ -9,12 +9,12 @@ public class EnemyMove2001Stat : EnemyStatBase
 
     public override void OnUpdate(Enemy en,Player player)
     {
-        EnemyFlyinLine _en = en as EnemyFlyinLine;
+        EnemyFlyinLine flyer = en as EnemyFlyinLine;
         if (Singleton<GameManager>.Instance.gameStat == GameStat.Battle)
         {
             // Keeps a fixed rushDir and never turns toward the player.
-            en.rb.velocity = _en.rushDir * en.MoveSpd;
-            en.Facing(_en.rushDir.x);
+            en.rb.velocity = flyer.rushDir * en.MoveSpd;
+            en.Facing(flyer.rushDir.x);
         }
         else
         {

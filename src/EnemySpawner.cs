@@ -50,7 +50,7 @@ public class EnemySpawner : MonoBehaviour
     public int min;
     private SpawnerInfo info;
     private Action UpdateAct;
-    private float weightOffset;
+    private float widthOffset;
     private void Start()
     {
         float orthographicSize = Camera.main.orthographicSize;
@@ -60,7 +60,7 @@ public class EnemySpawner : MonoBehaviour
         heightOffsets = new List<float>() {orthographicSize + 1f, -orthographicSize - 1f};
         // Half the visible width in world units, e.g. size 5 on a 1920x1080 screen gives 5 / 1080
         // * 1920 ≈ 8.9.
-        weightOffset = orthographicSize / Screen.height * Screen.width;
+        widthOffset = orthographicSize / Screen.height * Screen.width;
         StartCoroutine(SpawnCo());
     }
 
@@ -153,9 +153,9 @@ public class EnemySpawner : MonoBehaviour
             // spawns.
             if(normalEnemies.Count>=info.monThreshold)
                 return;
-            var go = GetEnemy(GetSpawnEnemyID(), false);
-            go.transform.position = pos + (new Vector2(Random.value * 2, Random.value*1.5f));
-            go.gameObject.SetActive_Check(true);
+            var enemy = GetEnemy(GetSpawnEnemyID(), false);
+            enemy.transform.position = pos + (new Vector2(Random.value * 2, Random.value*1.5f));
+            enemy.gameObject.SetActive_Check(true);
         }
     }
 
@@ -167,10 +167,9 @@ public class EnemySpawner : MonoBehaviour
         {
             if(normalEnemies.Count>=info.monThreshold)
                 return;
-            var go = GetEnemy(GetSpawnEnemyID(), false);
-            var pos = GetSpawnPos_Free();
-            go.transform.position = pos;
-            go.gameObject.SetActive_Check(true);
+            var enemy = GetEnemy(GetSpawnEnemyID(), false);
+            enemy.transform.position = GetSpawnPos_Free();
+            enemy.gameObject.SetActive_Check(true);
         }
     }
     
@@ -192,13 +191,13 @@ public class EnemySpawner : MonoBehaviour
     //生成位置是分为横向的和竖向的
     public List<Vector2> GetSpawnPos(int VerticalPatern = 0)
     {
-        Vector2 dir = Player.instance.transform.position;
+        Vector2 playerPos = Player.instance.transform.position;
         var poss = new List<Vector2>();
         for (int i = 0; i < info.posNum; i++)
         {
             var val = VerticalPatern == 0 ? heightOffsets.GetRandom() : heightOffsets[VerticalPatern - 1];
-            poss.Add(dir + new Vector2(
-                UnityEngine.Random.Range(-weightOffset, weightOffset), val
+            poss.Add(playerPos + new Vector2(
+                UnityEngine.Random.Range(-widthOffset, widthOffset), val
                 ));
         }
         return poss;
@@ -206,13 +205,13 @@ public class EnemySpawner : MonoBehaviour
     //用以刷新散落在360方向的怪物位置
     public Vector2 GetSpawnPos_Free()
     {
-        Vector2 dir = Player.instance.transform.position;
+        Vector2 playerPos = Player.instance.transform.position;
         List<Vector2> poss = new List<Vector2>();
         var val = heightOffsets.GetRandom();
-        poss.Add(dir + new Vector2(UnityEngine.Random.Range(-weightOffset, weightOffset), val));
-        poss.Add(dir + new Vector2(UnityEngine.Random.Range(-weightOffset, weightOffset), -val));
-        poss.Add(dir + new Vector2(-weightOffset - 0.5f, UnityEngine.Random.Range(-val, val)));
-        poss.Add(dir + new Vector2(weightOffset + 0.5f, UnityEngine.Random.Range(-val, val)));
+        poss.Add(playerPos + new Vector2(UnityEngine.Random.Range(-widthOffset, widthOffset), val));
+        poss.Add(playerPos + new Vector2(UnityEngine.Random.Range(-widthOffset, widthOffset), -val));
+        poss.Add(playerPos + new Vector2(-widthOffset - 0.5f, UnityEngine.Random.Range(-val, val)));
+        poss.Add(playerPos + new Vector2(widthOffset + 0.5f, UnityEngine.Random.Range(-val, val)));
 
         return poss.GetRandom();
     }

@@ -30,15 +30,15 @@ public class SpecialSpawner2001 : SpecialSpawnerBase
         {
             // Alternates spawn groups: i=0 uses group 2, i=1 uses group 1, i=2 uses group 2 again.
             Vector3 startpos = EnemySpawner.instance.GetSpawnPos((i + 1) % 2 + 1).GetRandom();
-            int num = info.specialNum.GetRandom();
-            for (int j = 0; j < num; j++)
+            int enemyCount = info.specialNum.GetRandom();
+            for (int j = 0; j < enemyCount; j++)
             {
-                int iden = info.specialType.GetRandom();
-                var comp = EnemySpawner.instance.GetEnemy(iden, true);
+                int enemyType = info.specialType.GetRandom();
+                var enemy = EnemySpawner.instance.GetEnemy(enemyType, true);
                 // Spreads each enemy 0 to 2.2 units right and up from the shared start point.
-                comp.transform.position = startpos + new Vector3(Random.value * 2.2f, Random.value * 2.2f);
-                comp.gameObject.SetActive_Check(true);
-                (comp as EnemyFlyinLine).rushDir = (Player.instance.transform.position - startpos).normalized;
+                enemy.transform.position = startpos + new Vector3(Random.value * 2.2f, Random.value * 2.2f);
+                enemy.gameObject.SetActive_Check(true);
+                (enemy as EnemyFlyinLine).rushDir = (Player.instance.transform.position - startpos).normalized;
             }
             // A wave of specialTime bursts takes about specialTime × specialCycle seconds in
             // total.

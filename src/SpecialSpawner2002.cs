@@ -27,17 +27,17 @@ public class SpecialSpawner2002 : SpecialSpawnerBase
         // is zero, the loop does not run.
         float interval = 360.0f / number;
         // Picked once, so every enemy in the ring is the same type.
-        int iden = info.specialType.GetRandom();
+        int enemyType = info.specialType.GetRandom();
         for (int i = 0; i < number; i++)
         {
             Vector3 pos = new Vector3(Mathf.Cos(interval * i * Mathf.Deg2Rad) * radius,
                 Mathf.Sin(interval * i * Mathf.Deg2Rad) * radius) + Player.instance.transform.position;
 
             //生成怪物
-            var comp = EnemySpawner.instance.GetEnemy(iden, true);
-            comp.transform.position = pos;
-            comp.gameObject.SetActive_Check(true);
-            (comp as Enemy2002).SelfKillCountDown(info.specialSelfKillSec);
+            var enemy = EnemySpawner.instance.GetEnemy(enemyType, true);
+            enemy.transform.position = pos;
+            enemy.gameObject.SetActive_Check(true);
+            (enemy as Enemy2002).SelfKillCountDown(info.specialSelfKillSec);
         }
     }
 }

@@ -22,15 +22,15 @@ public class SpecialSpawner2003 : SpecialSpawnerBase
         {
             // i=0 uses group 2, i=1 uses group 1, and so on in turn.
             UnityEngine.Vector3 startpos = EnemySpawner.instance.GetSpawnPos((i + 1) % 2 + 1).GetRandom();
-            int num = info.specialNum.GetRandom();
-            for (int j = 0; j < num; j++)
+            int enemyCount = info.specialNum.GetRandom();
+            for (int j = 0; j < enemyCount; j++)
             {
-                int iden = info.specialType.GetRandom();
-                var comp = EnemySpawner.instance.GetEnemy(iden, true);
+                int enemyType = info.specialType.GetRandom();
+                var enemy = EnemySpawner.instance.GetEnemy(enemyType, true);
                 // Random offset of 0 to 2.2 units on x and y, with z kept at 0.
-                comp.transform.position = startpos + new UnityEngine.Vector3(UnityEngine.Random.value * 2.2f, UnityEngine.Random.value * 2.2f, 0);
-                comp.gameObject.SetActive_Check(true);
-                (comp as EnemyFlyinLine).rushDir = (Player.instance.transform.position - startpos).normalized;
+                enemy.transform.position = startpos + new UnityEngine.Vector3(UnityEngine.Random.value * 2.2f, UnityEngine.Random.value * 2.2f, 0);
+                enemy.gameObject.SetActive_Check(true);
+                (enemy as EnemyFlyinLine).rushDir = (Player.instance.transform.position - startpos).normalized;
             }
             // The pause between bursts is specialCycle seconds.
             yield return new UnityEngine.WaitForSeconds(info.specialCycle);

@@ -4,7 +4,7 @@ using Random = UnityEngine.Random;
 public class Weapon_11 : Weapon
 {
     public float height; //画面的范围
-    public float weight; //画面的范围
+    public float width; //画面的范围
 
     public override int type => 11;
 
@@ -12,7 +12,7 @@ public class Weapon_11 : Weapon
     {
         base.OnEquip(player);
         height = Camera.main.orthographicSize;
-        weight = height / Screen.height * Screen.width;
+        width = height / Screen.height * Screen.width;
     }
 
     protected override void Fire(int currentNumber, object obj)
@@ -41,7 +41,7 @@ public class Weapon_11 : Weapon
         // Edge checks use the half-sizes measured when the weapon was equipped, so a later resize
         // does not change them.
         var offset = projectile.transform.position - player.transform.position;
-        if (Mathf.Abs(offset.x) > weight && offset.x * projectile.initDir.x > 0)
+        if (Mathf.Abs(offset.x) > width && offset.x * projectile.initDir.x > 0)
         {
             projectile.initDir = projectile.initDir.WithV2(x: -projectile.initDir.x);
             projectile.MoveAlong(projectile.initDir);
