@@ -57,12 +57,12 @@ public class DropManager : MonoBehaviour
         rt.collider2D.enabled = true;
         return rt;
     }
-    private void CollectEXPDrop(PlayerCollectableDrop obj)
+    private void CollectEXPDrop(PlayerCollectableDrop drop)
     {
-        Player.instance.LootExp(obj.value);
-        obj.gameObject.SetActive_Check(false);
+        Player.instance.LootExp(drop.value);
+        drop.gameObject.SetActive_Check(false);
         // Enqueued only after deactivation, so a drop sitting in the queue is always inactive.
-        expdropQ.Enqueue(obj);
+        expdropQ.Enqueue(drop);
     }
     
     public void SpawnLootBox(Vector2 pos)
@@ -91,10 +91,10 @@ public class DropManager : MonoBehaviour
         return rt;
     }
     
-    private void CollectLootDrop(LootBox obj)
+    private void CollectLootDrop(LootBox lootBox)
     {
-        obj.gameObject.SetActive_Check(false);
-        lootBoxDropQ.Enqueue(obj);
+        lootBox.gameObject.SetActive_Check(false);
+        lootBoxDropQ.Enqueue(lootBox);
     }
     
     //Health
@@ -122,10 +122,10 @@ public class DropManager : MonoBehaviour
         rt.collider2D.enabled = true;
         return rt;
     }
-    private void CollectHealthDrop(PlayerCollectableDrop obj)
+    private void CollectHealthDrop(PlayerCollectableDrop drop)
     {
-        Player.instance.Heal(obj.value, true);
-        obj.gameObject.SetActive_Check(false);
-        healthDropQ.Enqueue(obj);
+        Player.instance.Heal(drop.value, true);
+        drop.gameObject.SetActive_Check(false);
+        healthDropQ.Enqueue(drop);
     }
 }

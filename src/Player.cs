@@ -114,19 +114,19 @@ public class Player : Entity
     {
         //角色最基础的属性
         Singleton<GameManager>.Instance.gd.tData.modifer = new DataModifier();
-        var temp = Singleton<GameManager>.Instance.gd.tData.modifer;
-        temp.recover = info.HPRec;
-        temp.def = info.def;
+        var modifier = Singleton<GameManager>.Instance.gd.tData.modifer;
+        modifier.recover = info.HPRec;
+        modifier.def = info.def;
         // Table values are percentages, e.g. moveSpd 110 becomes 1.1.
-        temp.msRatio = (info.moveSpd / 100f);
-        temp.rangeRatio = (info.boostRange / 100f);
-        temp.projectileSpdRatio = info.projectileSpd / 100f;
-        temp.projectileDurRatio = info.projectileDuration / 100f;
-        temp.projectNum = info.projectileNum;
-        temp.cdrRatio = info.cdr / 100f;
-        temp.expRatio = info.boostExp / 100f;
-        temp.coinRatio = info.boostCoin / 100f;
-        temp.pickRangeRatio = info.pickRange / 100f;
+        modifier.msRatio = (info.moveSpd / 100f);
+        modifier.rangeRatio = (info.boostRange / 100f);
+        modifier.projectileSpdRatio = info.projectileSpd / 100f;
+        modifier.projectileDurRatio = info.projectileDuration / 100f;
+        modifier.projectNum = info.projectileNum;
+        modifier.cdrRatio = info.cdr / 100f;
+        modifier.expRatio = info.boostExp / 100f;
+        modifier.coinRatio = info.boostCoin / 100f;
+        modifier.pickRangeRatio = info.pickRange / 100f;
         
         // A new DataModifier is set just above, so the max health ratio here comes only from this
         // role's base stats.
@@ -154,10 +154,10 @@ public class Player : Entity
     {
         // Only an increase in max health heals, by the gain; a decrease leaves health as is until
         // the next clamp.
-        var health = (1 + FunctionScript.GetMaxHealthRatio()) * info.baseHP - maxHealth;
+        var healthGain = (1 + FunctionScript.GetMaxHealthRatio()) * info.baseHP - maxHealth;
         maxHealth = (1 + FunctionScript.GetMaxHealthRatio()) * info.baseHP;
-        if (health > 0)
-            Heal(health);
+        if (healthGain > 0)
+            Heal(healthGain);
         UpdateHealthBar();
     }
 
@@ -275,8 +275,7 @@ public class Player : Entity
     {
         if(Singleton<GameManager>.Instance.isPause)
             return;
-        var temp = FunctionScript.GetEXP(value);
-        exp += temp;
+        exp += FunctionScript.GetEXP(value);
         FunctionScript.PlaySAM(TSAMState.Exp);
         // Strictly greater, so exp equal to the need does not level up; any extra is thrown away
         // when exp goes to zero.

@@ -14,10 +14,9 @@ public class Projectile11 : ProjectileBase
         base.MoveAlong(v);
 
 
-        float PI = Mathf.PI;
         // This converts the direction to degrees so the sprite faces the flight direction. For
         // example, (0,1) gives 90.
-        float angle = Mathf.Atan2(v.y, v.x) / PI * 180;
+        float angle = Mathf.Atan2(v.y, v.x) / Mathf.PI * 180;
         sRender.rotation = Quaternion.Euler(0, 0, angle);
         StartCoroutine(EmitCo());
     }

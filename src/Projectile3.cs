@@ -12,8 +12,7 @@ public class Projectile3 : ProjectileBase
         base.MoveAlong(v);
 
 
-        float PI = Mathf.PI;
-        float angle = Mathf.Atan2(v.y, v.x) / PI * 180;
+        float angle = Mathf.Atan2(v.y, v.x) / Mathf.PI * 180;
 
         sRender.rotation = Quaternion.Euler(0, 0, angle);
         StartCoroutine(EmitCo());

@@ -44,7 +44,7 @@ public class Projectile9 : ProjectileBase
         // The spawn offset scales with the shot's size. For example, scale 3 gives an offset
         // within ±0.2 on each axis.
         var range = this.transform.localScale.x / 15;
-        Vector3 off = new Vector3(UnityEngine.Random.Range(-range, range), UnityEngine.Random.Range(-range, range), 0);
+        Vector3 offset = new Vector3(UnityEngine.Random.Range(-range, range), UnityEngine.Random.Range(-range, range), 0);
         if (misslesPool.Count > 0)
         {
             missle = misslesPool.Dequeue();
@@ -57,7 +57,7 @@ public class Projectile9 : ProjectileBase
             // info from when they were made.
             missle.Init(player, pushForce, maxAtkNum, info);
         }
-        missle.ResetProjectile(this.transform, off);
+        missle.ResetProjectile(this.transform, offset);
         // The collect callback is assigned on every fetch, so a reused missile always returns to
         // this shot's pool.
         missle.OnCollectAct = CollectMissle;
@@ -68,12 +68,12 @@ public class Projectile9 : ProjectileBase
     /// <summary>
     /// 子弹收集
     /// </summary>
-    /// <param name="obj"></param>
-    void CollectMissle(SubProjectile obj)
+    /// <param name="missle"></param>
+    void CollectMissle(SubProjectile missle)
     {
         // The missile is deactivated here because SubProjectile.Collect does not deactivate
         // itself.
-        obj.gameObject.SetActive_Check(false);
-        misslesPool.Enqueue(obj);
+        missle.gameObject.SetActive_Check(false);
+        misslesPool.Enqueue(missle);
     }
 }

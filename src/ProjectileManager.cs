@@ -63,12 +63,12 @@ public class ProjectileManager : MonoBehaviour
     /// <summary>
     /// 子弹收集
     /// </summary>
-    /// <param name="obj"></param>
-    void CollectProjectile(ProjectileBase obj)
+    /// <param name="projectile"></param>
+    void CollectProjectile(ProjectileBase projectile)
     {
         // The shot returns to the queue keyed by info.id, which must equal the index it was
         // fetched with.
-        projectilePool[obj.info.id].Enqueue(obj);
+        projectilePool[projectile.info.id].Enqueue(projectile);
     }
 
     void OnDestroy()

@@ -12,12 +12,11 @@ public class Weapon_13 : Weapon
         if (closestEnemy == null) return;
 
         Vector2 dir = closestEnemy.transform.position - player.transform.position;
-        var item = ProjectileManager.instance.GetProjectile(type);
-        item.transform.position = player.transform.position;
-        float PI = Mathf.PI;
+        var projectile = ProjectileManager.instance.GetProjectile(type);
+        projectile.transform.position = player.transform.position;
         // Turns the direction from radians to degrees so the projectile faces the nearest enemy.
-        float rotAngle = Mathf.Atan2(dir.y, dir.x) / PI * 180;
-        item.transform.rotation = Quaternion.Euler(0, 0, rotAngle);
+        float rotAngle = Mathf.Atan2(dir.y, dir.x) / Mathf.PI * 180;
+        projectile.transform.rotation = Quaternion.Euler(0, 0, rotAngle);
 
         // Plays the sound on every shot instead of once per volley.
         FunctionScript.PlaySAM(FireSound);

@@ -21,9 +21,7 @@ public class Weapon_17 : Weapon
         base.Fire(currentNumber);
 
         var pro = ProjectileManager.instance.GetProjectile(type) as Projectile3; //手动创建一个对象 且类型安全
-        var playerBaseCtrl = player.playerCtrl;
-        
-        Vector3 dir = playerBaseCtrl.moveV;
+        Vector3 dir = player.playerCtrl.moveV;
         // The perpendicular to the move direction, used to spread shots to the side by up to 0.3
         // units.
         dir = new Vector3(-dir.y, dir.x, 0);

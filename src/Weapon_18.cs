@@ -34,16 +34,16 @@ public class Weapon_18 : Weapon
                 yield return null;
             }
 
-            float angleInterval = 0f;
+            float angle = 0f;
             int count = FunctionScript.GetProjNum(info, player);
             // Spreads shots evenly around a full circle; with 4 shots that is 0, 90, 180 and 270
             // degrees.
             float intervalAngle = 360f / count;
             for (int currentNumber = 0; currentNumber < count; currentNumber++)
             {
-                angleInterval = intervalAngle * currentNumber;
+                angle = intervalAngle * currentNumber;
                 Vector2 dirStart =
-                    new Vector2(Mathf.Cos(angleInterval * Mathf.Deg2Rad), Mathf.Sin(angleInterval * Mathf.Deg2Rad)); //发射方向沿角度变化是方便拓展旋转
+                    new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad)); //发射方向沿角度变化是方便拓展旋转
 
                 Fire(currentNumber, dirStart);
             }

@@ -10,9 +10,7 @@ public class Weapon_3 : Weapon
         base.Fire(currentNumber);
         {
             var pro = ProjectileManager.instance.GetProjectile(type) as Projectile3; //手动创建一个对象 且类型安全
-            var playerBaseCtrl = player.playerCtrl;
-        
-            Vector3 dir = playerBaseCtrl.moveV;
+            Vector3 dir = player.playerCtrl.moveV;
             dir = new Vector3(-dir.y, dir.x, 0);
             pro.transform.position = player.transform.position + dir * Random.Range(-0.3f, 0.3f);
             pro.MoveAlong(player.playerCtrl.moveV);

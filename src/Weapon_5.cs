@@ -13,15 +13,15 @@ public class Weapon_5 : Weapon
         Enemy closestEnemy = EnemySpawner.instance.GetClosestEnemy(currentNumber);
         if (closestEnemy == null) return;
 
-        Projectile5 projectileBase = ProjectileManager.instance.GetProjectile(type) as Projectile5;
-        Rigidbody2D rb = projectileBase.rb;
+        Projectile5 projectile = ProjectileManager.instance.GetProjectile(type) as Projectile5;
+        Rigidbody2D rb = projectile.rb;
         dir = (closestEnemy.transform.position - player.transform.position).normalized;
         // Adds up to ±2 degrees of random spin to the sprite; the velocity itself still points
         // straight at the target.
         rb.transform.Rotate(0, 0, Random.Range(-2f, 2f));
         rb.velocity = dir * FunctionScript.GetProjSpd(info);
-        projectileBase.initDir = dir;
-        projectileBase.updateAct = OnUpdate;
+        projectile.initDir = dir;
+        projectile.updateAct = OnUpdate;
 
         isSound = true;
     }

@@ -14,8 +14,7 @@ public class Weapon_9 : Weapon
         base.Fire(currentNumber);
 
         var p = ProjectileManager.instance.GetProjectile(type);
-        var PI = Mathf.PI;
-        var angle = Random.Range(0, 2 * PI);
+        var angle = Random.Range(0, 2 * Mathf.PI);
         // Spawns at a random angle on a circle of radius 2 around the pivot.
         var locaOffset = 2 * new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0); //2f 随便设置的 允许美术层面调整
         p.transform.SetParent(rotateSource);

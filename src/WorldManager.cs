@@ -143,9 +143,9 @@ public class WorldManager : MonoBehaviour
       return rock;
    }
 
-   private void CollectRock(Rock obj)
+   private void CollectRock(Rock rock)
    {
-      obj.gameObject.SetActive_Check(false);
-      rocks.Enqueue(obj);
+      rock.gameObject.SetActive_Check(false);
+      rocks.Enqueue(rock);
    }
 }
