@@ -1047,8 +1047,8 @@ public class AnimationBase : Singleton<AnimationBase>
     /// Lets other objects start coroutines on this singleton, so they keep running even if the
     /// caller is disabled.
     /// </summary>
-    public void StartExternalCoroutine(IEnumerator numerator)
+    public void StartExternalCoroutine(IEnumerator routine)
     {
-        StartCoroutine(numerator);
+        StartCoroutine(routine);
     }
 }

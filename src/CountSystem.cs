@@ -105,8 +105,7 @@ public class CountSystem : MonoBehaviour
                     var timeEvent = impromptuEvents[title];
                     GameManager.Instance.RemoveDeadLine(title);
                     //call back action !IMPORTANT! remove from the dictionary before calling back
-                    var extraInfo = title.Split('_');
-                    FinishCounting(extraInfo[0], timeEvent);
+                    FinishCounting(title.Split('_')[0], timeEvent);
                 }
 
                 titleTobeDeleted.Clear();

@@ -29,60 +29,60 @@ public static class DBase
 
     public static void Init()
     {
-        string fileString = "";
+        string loadLog = "";
 
-        LoadMonster(ref fileString);
-        LoadSpawner(ref fileString);
-        LoadWeapon(ref fileString);
-        LoadPassive(ref fileString);
-        LoadRole(ref fileString);
-        LoadWeaponLvl(ref fileString);
-        LoadTrait(ref fileString);
-        LoadSAM(ref fileString);
-        LoadCharLvl(ref fileString);
+        LoadMonster(ref loadLog);
+        LoadSpawner(ref loadLog);
+        LoadWeapon(ref loadLog);
+        LoadPassive(ref loadLog);
+        LoadRole(ref loadLog);
+        LoadWeaponLvl(ref loadLog);
+        LoadTrait(ref loadLog);
+        LoadSAM(ref loadLog);
+        LoadCharLvl(ref loadLog);
 
-        InitWeaponFuncs(ref fileString);
-        InitAllFuncModifer(ref fileString);
-        InitAllCharModifier(ref fileString);
-        InitSpecialEnemySpawner(ref fileString);
-        InitAllTimerFunc(ref fileString);
+        InitWeaponFuncs(ref loadLog);
+        InitAllFuncModifer(ref loadLog);
+        InitAllCharModifier(ref loadLog);
+        InitSpecialEnemySpawner(ref loadLog);
+        InitAllTimerFunc(ref loadLog);
         
-        SValue = SerilizationTool.BinaryDeSerilize<SValue>("SValue_data");
+        SValue = SerilizationTool.BinaryDeSerilize<SValue>(Const.SValueFileName);
 
-        Debug.Log(fileString);
+        Debug.Log(loadLog);
     }
 
-    private static void LoadMonster(ref string fileString)
+    private static void LoadMonster(ref string loadLog)
     {
         // ///载入怪物信息
-        var monsters = SerilizationTool.BinaryDeSerilize<AllMonsterStruct>("Monster_data");
+        var monsters = SerilizationTool.BinaryDeSerilize<AllMonsterStruct>(Const.MonsterFileName);
 
         foreach (var item in monsters.items)
         {
             AllMonsters.Add(item.monsterID, item);
         }
 
-        fileString += $"读取系列信息成功, 一共{AllMonsters.Count}种怪物\n";
+        loadLog += $"读取系列信息成功, 一共{AllMonsters.Count}种怪物\n";
     }
 
-    private static void LoadSpawner(ref string fileString)
+    private static void LoadSpawner(ref string loadLog)
     {
         // ///载入刷怪器信息
-        var spawners = SerilizationTool.BinaryDeSerilize<AllSpawnerStruct>("Spawner_data");
+        var spawners = SerilizationTool.BinaryDeSerilize<AllSpawnerStruct>(Const.SpawnerFileName);
 
         foreach (var item in spawners.items)
         {
             AllSpawners.Add(item.time, item);
         }
 
-        fileString += $"读取系列信息成功, 一共{AllSpawners.Count}种刷怪机\n";
+        loadLog += $"读取系列信息成功, 一共{AllSpawners.Count}种刷怪机\n";
     }
 
-    private static void LoadWeapon(ref string fileString)
+    private static void LoadWeapon(ref string loadLog)
     {
         //载入武器
 
-        var weapons = SerilizationTool.BinaryDeSerilize<AllWeaponStruct>("Weapon_data");
+        var weapons = SerilizationTool.BinaryDeSerilize<AllWeaponStruct>(Const.WeaponFileName);
 
         foreach (var item in weapons.items)
         {
@@ -92,13 +92,13 @@ public static class DBase
             }
         }
 
-        fileString += $"读取系列信息成功, 一共{AllWeapons.Count}种武器\n";
+        loadLog += $"读取系列信息成功, 一共{AllWeapons.Count}种武器\n";
     }
 
-    private static void LoadTrait(ref string fileString)
+    private static void LoadTrait(ref string loadLog)
     {
         //载入秘籍信息
-        var traits = SerilizationTool.BinaryDeSerilize<AllTraitStruct>("Trait_data");
+        var traits = SerilizationTool.BinaryDeSerilize<AllTraitStruct>(Const.TraitFileName);
         List<int> allType = new List<int>();
 
         foreach (var item in traits.items)
@@ -121,26 +121,26 @@ public static class DBase
             allTraitByType[type] = allTraitByType[type].OrderBy(x => x.talentLevel).ToList();
         }
 
-        fileString += $"读取系列信息成功, 一共{allTraitByType.Count}种秘籍\n";
+        loadLog += $"读取系列信息成功, 一共{allTraitByType.Count}种秘籍\n";
     }
 
-    private static void LoadCharLvl(ref string fileString)
+    private static void LoadCharLvl(ref string loadLog)
     {
         //载入人物等级表
 
-        var charlvl = SerilizationTool.BinaryDeSerilize<AllCharLvlStruct>("CharLvl_data");
+        var charlvl = SerilizationTool.BinaryDeSerilize<AllCharLvlStruct>(Const.CharLvlFileName);
         foreach (var item in charlvl.items)
         {
             allCharLevels.Add(item.level, item);
         }
 
-        fileString += $"读取系列信息成功, 一共{allCharLevels.Count}种角色等级\n";
+        loadLog += $"读取系列信息成功, 一共{allCharLevels.Count}种角色等级\n";
     }
 
-    private static void LoadWeaponLvl(ref string fileString)
+    private static void LoadWeaponLvl(ref string loadLog)
     {
         //载入武器升级表
-        var wlvl = SerilizationTool.BinaryDeSerilize<AllWeaponLevelStruct>("WeaponLevel_data");
+        var wlvl = SerilizationTool.BinaryDeSerilize<AllWeaponLevelStruct>(Const.WLevelFileName);
         var wlvlDict = new Dictionary<int, List<WeaponLevelInfo>>();
 
         foreach (var item in wlvl.items)
@@ -161,16 +161,16 @@ public static class DBase
             AllWLevels.Add(item.Key, item.Value.OrderBy(x => x.level).ToList());
         }
 
-        fileString += $"读取系列信息成功, 一共{AllWLevels.Count}种武器升级类型\n";
+        loadLog += $"读取系列信息成功, 一共{AllWLevels.Count}种武器升级类型\n";
     }
 
-    private static void LoadPassive(ref string fileString)
+    private static void LoadPassive(ref string loadLog)
     {
         //载入被动
-        var promotions = SerilizationTool.BinaryDeSerilize<AllPassiveStruct>("Passive_data");
+        var passives = SerilizationTool.BinaryDeSerilize<AllPassiveStruct>(Const.PassiveFileName);
         List<int> allType = new List<int>();
 
-        foreach (var item in promotions.items)
+        foreach (var item in passives.items)
         {
             AllPassive.Add(item.id, item);
             if (AllPassiveByType.ContainsKey(item.type))
@@ -190,13 +190,13 @@ public static class DBase
             AllPassiveByType[type] = AllPassiveByType[type].OrderBy(x => x.level).ToList();
         }
 
-        fileString += $"读取系列信息成功, 一共{AllPassive.Count}种被动\n";
+        loadLog += $"读取系列信息成功, 一共{AllPassive.Count}种被动\n";
     }
 
-    private static void LoadRole(ref string fileString)
+    private static void LoadRole(ref string loadLog)
     {
         //载入角色
-        var roles = SerilizationTool.BinaryDeSerilize<AllRoleStruct>("Role_data");
+        var roles = SerilizationTool.BinaryDeSerilize<AllRoleStruct>(Const.RoleFileName);
 
         foreach (var item in roles.items)
         {
@@ -206,23 +206,23 @@ public static class DBase
             }
         }
 
-        fileString += $"读取系列信息成功, 一共{AllRoles.Count}种角色\n";
+        loadLog += $"读取系列信息成功, 一共{AllRoles.Count}种角色\n";
     }
 
-    private static void LoadSAM(ref string fileString)
+    private static void LoadSAM(ref string loadLog)
     {
         //载入声音
-        var sams = SerilizationTool.BinaryDeSerilize<AllSAMStruct>("SAM_data");
+        var sams = SerilizationTool.BinaryDeSerilize<AllSAMStruct>(Const.SAMFileName);
 
         foreach (var item in sams.items)
         {
             allSAMName.Add(item.id, item);
         }
 
-        fileString += $"读取系列信息成功, 一共{allSAMName.Count}种声音\n";
+        loadLog += $"读取系列信息成功, 一共{allSAMName.Count}种声音\n";
     }
 
-    private static void InitWeaponFuncs(ref string fileString)
+    private static void InitWeaponFuncs(ref string loadLog)
     {
         //载入武器方法
         allWeaponFuncs = new Dictionary<int, Weapon>();
@@ -237,10 +237,10 @@ public static class DBase
             }
         }
 
-        fileString += "读取武器方法,总数" + allWeaponFuncs.Count.ToString() + "\n";
+        loadLog += "读取武器方法,总数" + allWeaponFuncs.Count.ToString() + "\n";
     }
 
-    private static void InitAllCharModifier(ref string fileString)
+    private static void InitAllCharModifier(ref string loadLog)
     {
         allCharModifiers = new Dictionary<int, CharacterModiBase>();
         var charModifiers = Assembly.GetAssembly(typeof(CharacterModiBase)).GetTypes()
@@ -254,10 +254,10 @@ public static class DBase
             }
         }
 
-        fileString += "读取角色方法的类,总数" + allCharModifiers.Count.ToString() + "\n";
+        loadLog += "读取角色方法的类,总数" + allCharModifiers.Count.ToString() + "\n";
     }
 
-    private static void InitAllFuncModifer(ref string fileString)
+    private static void InitAllFuncModifer(ref string loadLog)
     {
         allFuncModifiers = new Dictionary<AttriType, FuncModiferBase>();
         var funcModifiers = Assembly.GetAssembly(typeof(FuncModiferBase)).GetTypes()
@@ -271,10 +271,10 @@ public static class DBase
             }
         }
 
-        fileString += "读取修改功能性放大系数的类,总数" + allFuncModifiers.Count.ToString() + "\n";
+        loadLog += "读取修改功能性放大系数的类,总数" + allFuncModifiers.Count.ToString() + "\n";
     }
 
-    private static void InitSpecialEnemySpawner(ref string fileString)
+    private static void InitSpecialEnemySpawner(ref string loadLog)
     {
         //初始待机的刷怪机
         allSpecialSpanwer = new Dictionary<int, SpecialSpawnerBase>();
@@ -289,10 +289,10 @@ public static class DBase
             }
         }
 
-        fileString += "读取刷怪机的类,总数" + allSpecialSpanwer.Count.ToString() + "\n";
+        loadLog += "读取刷怪机的类,总数" + allSpecialSpanwer.Count.ToString() + "\n";
     }
 
-    private static void InitAllTimerFunc(ref string fileString)
+    private static void InitAllTimerFunc(ref string loadLog)
     {
         //初始化所有的计时器
         allTimerFuncs = new Dictionary<string, TimerFuncBase>();
@@ -307,6 +307,6 @@ public static class DBase
             }
         }
 
-        fileString += "读取时间点方法,总数" + allTimerFuncs.Count.ToString() + "\n";
+        loadLog += "读取时间点方法,总数" + allTimerFuncs.Count.ToString() + "\n";
     }
 }

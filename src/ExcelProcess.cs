@@ -212,40 +212,39 @@ public class ExcelProcess
     /// <summary>
     /// An empty cell becomes 0; any other text must parse as a number or the export throws.
     /// </summary>
-    private static int CellDataToInt(object dataRawCollection)
+    private static int CellDataToInt(object cellData)
     {
-        if (!dataRawCollection.ToString().IsNullOrEmpty())        
-            return int.Parse(dataRawCollection.ToString());     
+        if (!cellData.ToString().IsNullOrEmpty())        
+            return int.Parse(cellData.ToString());     
         else
             return 0;
     }
-    private static float CellDataToFloat(object dataRawCollection)
+    private static float CellDataToFloat(object cellData)
     {
-        if (!dataRawCollection.ToString().IsNullOrEmpty())
-            return float.Parse(dataRawCollection.ToString());
+        if (!cellData.ToString().IsNullOrEmpty())
+            return float.Parse(cellData.ToString());
         else
             return 0;
     }
-    private static object CellDataToObject(object dataRawCollection, string typeStr)
+    private static object CellDataToObject(object cellData, string typeStr)
     {
-        string originalType = typeStr.ToUpper();
-        switch (originalType)
+        switch (typeStr.ToUpper())
         {
             case "STRING":
-                return dataRawCollection.ToString();
+                return cellData.ToString();
             case "INT":
-                return CellDataToInt(dataRawCollection);
+                return CellDataToInt(cellData);
             case "FLOAT":
-                return CellDataToFloat(dataRawCollection);
+                return CellDataToFloat(cellData);
             case "INT[]":
-                if (dataRawCollection.ToString().IsNullOrEmpty())
+                if (cellData.ToString().IsNullOrEmpty())
                     return new int[0];
                 else
                 {
                     // Array cells may use square brackets and either ASCII or full-width commas,
                     // e.g. "[1，2,3]" gives {1,2,3}; an empty entry such as a trailing comma fails
                     // to parse.
-                    string[] vauleStr = dataRawCollection.ToString().Replace("[", "").Replace("]", "").Split(',', '，');
+                    string[] vauleStr = cellData.ToString().Replace("[", "").Replace("]", "").Split(',', '，');
                     var valueInt = new int[vauleStr.Length];
                     for (int i = 0; i < vauleStr.Length; i++)
                     {
@@ -254,11 +253,11 @@ public class ExcelProcess
                     return valueInt;
                 }
             case "FLOAT[]":
-                if (dataRawCollection.ToString().IsNullOrEmpty())
+                if (cellData.ToString().IsNullOrEmpty())
                     return new float[0];
                 else
                 {
-                    string[] vauleStr = dataRawCollection.ToString().Replace("[", "").Replace("]", "").Split(',', '，');
+                    string[] vauleStr = cellData.ToString().Replace("[", "").Replace("]", "").Split(',', '，');
                     var valueFloat = new float[vauleStr.Length];
                     for (int i = 0; i < vauleStr.Length; i++)
                     {
@@ -267,17 +266,16 @@ public class ExcelProcess
                     return valueFloat;
                 }
             case "STRING[]":
-                if (dataRawCollection.ToString().IsNullOrEmpty())
+                if (cellData.ToString().IsNullOrEmpty())
                     return new string[0];
                 else
                 {
-                    string[] vauleStr = dataRawCollection.ToString().Replace("[", "").Replace("]", "").Split(',', '，');
-                    return vauleStr;
+                    return cellData.ToString().Replace("[", "").Replace("]", "").Split(',', '，');
                 }
                 
             // Unknown type names are read as int.
             default:
-                return CellDataToInt(dataRawCollection);
+                return CellDataToInt(cellData);
         }                   
     }
     private static string AllStructClassName(string name)

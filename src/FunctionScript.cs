@@ -92,10 +92,10 @@ public static class FunctionScript
     /// <summary>获得离线时间</summary>
     public static int GetOfflineTimeToInt(TimeType type = TimeType.Second)
     {
-        System.DateTime dateTime = GetCurrentTime();
-        System.DateTime dateTime1 = PlayerPrefsManager.GetLastTime();
-        MonoBehaviour.print("上一次在线时间" + dateTime1.ToString());
-        System.TimeSpan timeSpan = dateTime.Subtract(dateTime1);
+        System.DateTime now = GetCurrentTime();
+        System.DateTime lastTime = PlayerPrefsManager.GetLastTime();
+        MonoBehaviour.print("上一次在线时间" + lastTime.ToString());
+        System.TimeSpan timeSpan = now.Subtract(lastTime);
         switch (type)
         {
             case TimeType.Hour:
@@ -117,46 +117,45 @@ public static class FunctionScript
         return System.DateTime.Now;
     }
 
-    public static List<WeaponChooseArgs> GetWeaponChooseItems(int index = 3, bool hasNewItem = true)
+    public static List<WeaponChooseArgs> GetWeaponChooseItems(int count = 3, bool hasNewItem = true)
     {
         List<WeaponChooseArgs> finalList = new List<WeaponChooseArgs>(3);
-        List<WeaponChooseArgs> emptyList1 = new List<WeaponChooseArgs>();//道具池
-        List<WeaponChooseArgs> upgradeList1 = new List<WeaponChooseArgs>();//升级池
-        List<WeaponChooseArgs> fillList1 = new List<WeaponChooseArgs>();//填充
-        var p = Player.instance;
-        GetWeaponChooseList(upgradeList1, emptyList1, fillList1);//获取武器状态池
+        List<WeaponChooseArgs> emptyList = new List<WeaponChooseArgs>();//道具池
+        List<WeaponChooseArgs> upgradeList = new List<WeaponChooseArgs>();//升级池
+        List<WeaponChooseArgs> fillList = new List<WeaponChooseArgs>();//填充
+        GetWeaponChooseList(upgradeList, emptyList, fillList);//获取武器状态池
         for (int i = 0; i < 3; i++)
         {
             // New items are drawn from their own pool so their odds are set by the ratio below
             // rather than by pool sizes; items that are picked are removed so a slot is not
             // offered twice.
-            if (emptyList1.Count > 0 & hasNewItem)//为了道具的概率把道具池子隔离开
+            if (emptyList.Count > 0 & hasNewItem)//为了道具的概率把道具池子隔离开
             {
-                if (upgradeList1.Count <= 0)
+                if (upgradeList.Count <= 0)
                 {
-                    PickItemFromWeaponChooseList(emptyList1, finalList);
+                    PickItemFromWeaponChooseList(emptyList, finalList);
                     continue;
                 }
-                PickItemFromWeaponChooseList(Random.value < GetUpgradeItemRatio(i) ? upgradeList1 : emptyList1, finalList);
+                PickItemFromWeaponChooseList(Random.value < GetUpgradeItemRatio(i) ? upgradeList : emptyList, finalList);
             }
-            else if (upgradeList1.Count > 0)
+            else if (upgradeList.Count > 0)
             {
-                PickItemFromWeaponChooseList(upgradeList1, finalList);
+                PickItemFromWeaponChooseList(upgradeList, finalList);
             }
             else
             {
                 // The filler pool is not drained, so repeated fillers can fill the rest of the
                 // slots.
-                finalList.Add(fillList1.GetRandom());
+                finalList.Add(fillList.GetRandom());
             }
         }
         return finalList;
     }
     static void PickItemFromWeaponChooseList(List<WeaponChooseArgs> theList, List<WeaponChooseArgs> finalList)
     {
-        var temp = theList.GetRandom();
-        finalList.Add(temp);
-        theList.Remove(temp);
+        var picked = theList.GetRandom();
+        finalList.Add(picked);
+        theList.Remove(picked);
     }
     static float GetUpgradeItemRatio(int index)
     {
@@ -261,14 +260,14 @@ public static class FunctionScript
     }
     public static float GetDmg(WeaponInfo info)
     {
-        float[] num = new float[2];
+        float[] damageRange = new float[2];
         for (int i = 0; i < 2; i++)
         {
             // BaseValue holds the minimum and maximum damage; both get the level bonus and the
             // summed damage ratios before a value is rolled between them.
-            num[i] = (info.BaseValue[i] + Player.instance.weaponLevels[info.id].valueBoost) * (1f +tModi.dmgRatio + sModi.dmgRatio);
+            damageRange[i] = (info.BaseValue[i] + Player.instance.weaponLevels[info.id].valueBoost) * (1f +tModi.dmgRatio + sModi.dmgRatio);
         }
-        return Random.Range(num[0], num[1]);
+        return Random.Range(damageRange[0], damageRange[1]);
     }
     public static int GetCoin(int value)
     {

@@ -67,9 +67,9 @@ public static class GameDataChanger
         BaseInfo g = gd.baseInfo;
         // Clamped at 0, so spending more than the balance leaves 0 gold. The addition happens
         // before the clamp, so a sum past int.MaxValue wraps first.
-        int temp = Mathf.Clamp(g.gold+changedValue,0,Int32.MaxValue);
-        Debug.Log($"<color=cyan>金钱 {g.gold}->{temp}</color>");
-        g.gold = temp;
+        int newGold = Mathf.Clamp(g.gold+changedValue,0,Int32.MaxValue);
+        Debug.Log($"<color=cyan>金钱 {g.gold}->{newGold}</color>");
+        g.gold = newGold;
         if (!isMute)
         {
             // The sound plays only for spends or zero changes, and only when not muted.

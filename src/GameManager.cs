@@ -86,8 +86,7 @@ public class GameManager : Singleton<GameManager>
         SDKInit.Init();
         
         
-        var so1 = gameObject.AddComponent<MopubAdManager>();
-        so1.Init();
+        gameObject.AddComponent<MopubAdManager>().Init();
 
         countSystem = GetComponent<CountSystem>();
         SceneManager.sceneLoaded += OnSceneLoaded;
@@ -215,9 +214,9 @@ public class GameManager : Singleton<GameManager>
 
     #region 状态机
 
-    public Coroutine StartExternalCoroutine(IEnumerator numerator)
+    public Coroutine StartExternalCoroutine(IEnumerator routine)
     {
-        return StartCoroutine(numerator);
+        return StartCoroutine(routine);
     }
 
     public void StopExternalCoroutine(Coroutine cor)
@@ -289,11 +288,11 @@ public class GameManager : Singleton<GameManager>
         // Converts safe-area insets from pixels to a 1080-wide reference. Example: on a 2160-wide
         // screen, r = 2, so a 100 px inset becomes 50.
         var r =   Screen.width/1080f;
-        var temp = Screen.safeArea;
-        UIBottomOffset = ((temp.y))/r;
+        var safeArea = Screen.safeArea;
+        UIBottomOffset = ((safeArea.y))/r;
         // Top inset is whatever lies above the safe area: screen height minus its height and its
         // y.
-        UITopOffset = (Screen.height - temp.height-temp.y)/r;
+        UITopOffset = (Screen.height - safeArea.height-safeArea.y)/r;
 
     }
 
@@ -313,16 +312,16 @@ public class GameManager : Singleton<GameManager>
         
     }
 
-    public void PauseGame(bool isTrue,string source)
+    public void PauseGame(bool pause,string source)
     {
-        isPause = isTrue;
+        isPause = pause;
         // Animators are paused one by one as well, since they may keep running at a time scale of
         // 0.
-        Time.timeScale = isTrue?0:1;
+        Time.timeScale = pause?0:1;
         if(EnemySpawner.instance)
             EnemySpawner.instance.liveEnemies.ForEach(x=>x.PauseAnimator(isPause));
         
-        Debug.Log($"<color=cyan>{source}改变游戏暂停状态为{isTrue}</color>");
+        Debug.Log($"<color=cyan>{source}改变游戏暂停状态为{pause}</color>");
     }
     
     

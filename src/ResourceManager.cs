@@ -30,13 +30,13 @@ public static class ResourceManager
         // Builds a path relative to a Resources folder without the file extension, for example
         // "Icons/Weapons" plus the name.
         string filePath = Path.Combine(path, fileName);
-        var obj = Resources.Load<T>(filePath);
+        var asset = Resources.Load<T>(filePath);
         // A missing asset is logged and null is returned; callers must handle the null.
-        if (obj == null)
+        if (asset == null)
         {
             Debug.LogError(filePath+"是无效路径");
         }
-        return obj;
+        return asset;
     }
 
     public static void LoadFromResourceAsync<T>(LoadedResourceType resourceType, string fileName, System.Action<T> act)
@@ -56,20 +56,20 @@ public static class ResourceManager
         System.Action<T> act) where T : Object
     {
         string filePath = Path.Combine(path, fileName);
-        ResourceRequest rr = Resources.LoadAsync<T>(filePath);
+        ResourceRequest request = Resources.LoadAsync<T>(filePath);
 
-        while (!rr.isDone)
+        while (!request.isDone)
         {
             yield return null;
         }
 
-        if (rr.asset == null)
+        if (request.asset == null)
         {
             Debug.LogError(filePath+"是无效路径");
         }
 
 
         // The callback is called even when loading failed, and then it receives null.
-        act?.Invoke(rr.asset as T);
+        act?.Invoke(request.asset as T);
     }
 }

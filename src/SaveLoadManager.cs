@@ -34,15 +34,15 @@ public static class SaveLoadManager
         GameData gd = GameManager.Instance.gd;
         // Elapsed time since the session started; it is sent to analytics in seconds and stored in
         // minutes.
-        var temp = DateTime.UtcNow.Subtract(gd.tData.startTime);
+        var elapsed = DateTime.UtcNow.Subtract(gd.tData.startTime);
         //统计每局游戏时间
         string e_name="No9_single_playtime";
         Dictionary<string,object> e_kv=new Dictionary<string, object>();
-        e_kv.Add("amount",temp.TotalSeconds);
+        e_kv.Add("amount",elapsed.TotalSeconds);
         UserAnalyticsSystem.Event(e_name, e_kv,false);
         
         // Clamped at 0 so a start time in the future cannot lower the total.
-        gd.baseInfo.totalTime +=Mathf.Max(0, (float) temp.TotalMinutes);
+        gd.baseInfo.totalTime +=Mathf.Max(0, (float) elapsed.TotalMinutes);
         // Must follow the addition above; otherwise the same interval would be counted again on
         // the next save.
         gd.tData.startTime = DateTime.UtcNow;
@@ -87,7 +87,7 @@ public static class SaveLoadManager
         }
         catch (Exception e)
         {
-            // As the player does for a worker thread: the error is logged and the flag stays unset.
+            // The error is logged and finishLoadProcess stays unset, so the waiting coroutine goes on to the backup.
             Debug.LogException(e);
         }
     }

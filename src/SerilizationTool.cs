@@ -14,10 +14,10 @@ public class SerilizationTool : MonoBehaviour
     /// <summary>
     /// 将对象序列化为xml文件
     /// </summary>
-    /// <param name="testSerilize">要序列化的对象</param>
+    /// <param name="target">要序列化的对象</param>
     /// <param name="fileName">xml文件名</param>
     /// <param name="path"></param>
-    public static void XmlSerilize<T>(T testSerilize, string fileName, string path = null)
+    public static void XmlSerilize<T>(T target, string fileName, string path = null)
     {
         if (path.IsNullOrEmpty())
         {
@@ -27,9 +27,9 @@ public class SerilizationTool : MonoBehaviour
         //创建流写入器
         using StreamWriter streamWriter = new StreamWriter(fileStream, System.Text.Encoding.UTF8);
         //创建序列化对象
-        XmlSerializer xmlSerializer = new XmlSerializer(testSerilize.GetType());
+        XmlSerializer xmlSerializer = new XmlSerializer(target.GetType());
         //序列化操作
-        xmlSerializer.Serialize(streamWriter, testSerilize);
+        xmlSerializer.Serialize(streamWriter, target);
 
         streamWriter.Close();
         fileStream.Close();
@@ -70,11 +70,11 @@ public class SerilizationTool : MonoBehaviour
         path = GetPathForWWWLoad(path);
         WWW www = new WWW(path + fileName + ".bytes");
         while (!www.isDone) { }
-        byte[] jsonByte = www.bytes;
-        Debug.Log(jsonByte.Length);
+        byte[] fileBytes = www.bytes;
+        Debug.Log(fileBytes.Length);
         MemoryStream stream = new MemoryStream();
         BinaryFormatter bf = new BinaryFormatter();
-        stream.Write(jsonByte, 0, jsonByte.Length);
+        stream.Write(fileBytes, 0, fileBytes.Length);
         stream.Seek(0, SeekOrigin.Begin);
         T returnValues = (T)bf.Deserialize(stream);
         stream.Close();
@@ -186,9 +186,9 @@ public class SerilizationTool : MonoBehaviour
             path = StreamingFilePath;
         }
         fileName += GameManager.Instance.gameConfig.isEncryptSaveData ? "" : "_Debug";
-        string s = path + "/" + fileName + ".json";
-        Debug.Log("寻找存档路径" + s);
-        return System.IO.File.Exists(s);
+        string filePath = path + "/" + fileName + ".json";
+        Debug.Log("寻找存档路径" + filePath);
+        return System.IO.File.Exists(filePath);
     }
 
 
