@@ -34,10 +34,9 @@ public class ADPopOutForm : UIBase
         // The reward shown here is the same adGold that OnClickADBtn grants.
         coinNumTxt.text = DBase.SValue.adGold.ToString();
 
-        var eid = "No9_battle_showAD";
         Dictionary<string, object> param = new Dictionary<string, object>();
-        param.Add("reason", "主界面金币");
-        UserAnalyticsSystem.Event(eid, param);
+        param.Add(UserAnalyticsSystem.Property_reason, "主界面金币");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_showAD, param);
     }
 
     public void OnCloseShowPanel()
@@ -60,7 +59,7 @@ public class ADPopOutForm : UIBase
             GameDataChanger.ChangeGold(DBase.SValue.adGold, "广告");
             OnClose();
         }, new Dictionary<string, object>(){
-                { "reason", "主界面金币"},
+                { UserAnalyticsSystem.Property_reason, "主界面金币"},
             });
     }
 
@@ -73,7 +72,7 @@ public class ADPopOutForm : UIBase
     {
         // Any close, whether the reward was taken or refused, schedules the next popup adInterval
         // minutes from now.
-        GameManager.Instance.SetDeadLine("ADEvent", FunctionScript.GetCurrentTime().AddMinutes(DBase.SValue.adInterval));
+        GameManager.Instance.SetDeadLine(Const.TEvent_ADEvent, FunctionScript.GetCurrentTime().AddMinutes(DBase.SValue.adInterval));
         base.OnClose(userData);
 
         hintImg.gameObject.SetActive_Check(false);

@@ -50,7 +50,7 @@ public class AdBase : MonoBehaviour
         yield return null;
         yield return null;
         finishAct_Reward?.Invoke();
-        UserAnalyticsSystem.Event("No9_battle_completeAD", adSourcePara, false);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_ad_complete, adSourcePara, false);
         finishAct_Reward = null;
         SaveLoadManager.SaveData(true);
     }

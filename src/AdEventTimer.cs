@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AdEventTimer : TimerFuncBase
 {
-    public override string title => "ADEvent";
+    public override string title => Const.TEvent_ADEvent;
 
     public override void Excute(object args = null)
     {

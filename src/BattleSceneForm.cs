@@ -35,7 +35,7 @@ public class BattleSceneForm : UIBase
         base.Init();
 
         tempalte.gameObject.SetActive_Check(false);
-        RegisterEvent("OnGetEXP");
+        RegisterEvent(EventCode.OnGetEXP);
 
         var rect = topModule.transform.parent.GetComponent<RectTransform>();
         // Pushes the top bar down by at least UITopOffset.

@@ -21,13 +21,13 @@ public class FailForm : UIBase
         // Revive is offered only while the wave timer is below 30 minutes.
         reviveBtn.gameObject.SetActive_Check(EnemySpawner.instance.min< 30);
 
-        UserAnalyticsSystem.Event("No9_battle_showAD", new Dictionary<string, object>() {
-            { "reason","续命"}
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_showAD, new Dictionary<string, object>() {
+            { UserAnalyticsSystem.Property_reason,"续命"}
         });
-        UserAnalyticsSystem.Event("No9_battle_die", new Dictionary<string, object>() {
-            { "dietime",EnemySpawner.instance.min},
-            { "rebirthtimes",Player.instance.reviveTimes},
-            { "tripleboxtimes",Player.instance.boxLevelTimes}
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_BattleDie, new Dictionary<string, object>() {
+            { UserAnalyticsSystem.Property_dietime,EnemySpawner.instance.min},
+            { UserAnalyticsSystem.Property_rebirthtimes,Player.instance.reviveTimes},
+            { UserAnalyticsSystem.Property_tripleboxtimes,Player.instance.boxLevelTimes}
         });
       
 
@@ -93,7 +93,7 @@ public class FailForm : UIBase
             OnClose();
             Player.instance.Revive();
         }, new Dictionary<string, object>() {
-            { "reason","续命"}
+            { UserAnalyticsSystem.Property_reason,"续命"}
         });
       
     }
@@ -102,7 +102,7 @@ public class FailForm : UIBase
         OnClose();
         Singleton<GameManager>.Instance.ChangeScene(false);
         UserAnalyticsSystem.UserAdd(new Dictionary<string, object>() {
-            { "No9_victory_challenge_times", 1}
+            { UserAnalyticsSystem.Property_User_Victory_Chanllenge_Times, 1}
         });
     }
 }

@@ -76,7 +76,7 @@ public static class GameDataChanger
             if(soundPurchase&&changedValue<=0)FunctionScript.PlaySAM(6);
         }
         // The UI update is sent even when muted.
-        EventManager.OnSendEvent("UpdateGold_UI", true);
+        EventManager.OnSendEvent(EventCode.UpdateGold_UI, true);
     }
 
     public static void StudyMiji(int traitType)
@@ -101,12 +101,11 @@ public static class GameDataChanger
             gd.baseInfo.traitLevel.Add(traitType,1);
         Debug.Log($"<color=cyan>{DBase.allTraitByType[traitType][0].talentName}升级, 目前等级{gd.baseInfo.traitLevel[traitType]}</color>");
         
-        string e_name="No9_menu_unlock_trait";
         Dictionary<string, object> e_kv=new Dictionary<string, object>();
-        e_kv.Add("id",DBase.allTraitByType[traitType][0].id);
-        e_kv.Add("level",gd.baseInfo.traitLevel[traitType]);
-        e_kv.Add("target",DBase.allTraitByType[traitType][0].talentName);
-        UserAnalyticsSystem.Event(e_name, e_kv,false);
+        e_kv.Add(UserAnalyticsSystem.Property_id,DBase.allTraitByType[traitType][0].id);
+        e_kv.Add(UserAnalyticsSystem.Property_level,gd.baseInfo.traitLevel[traitType]);
+        e_kv.Add(UserAnalyticsSystem.Property_target,DBase.allTraitByType[traitType][0].talentName);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_UnlockTrait, e_kv,false);
         
         // Applies only the newly reached entry's value, so the permanent modifier grows step by
         // step with each level.
@@ -119,13 +118,12 @@ public static class GameDataChanger
         Debug.Log("<color=cyan>当前选择角色 "+DBase.AllRoles[gd.baseInfo.currentUseChar].name+"->"+DBase.AllRoles[id].name+"</color>");
         gd.baseInfo.currentUseChar = id;
         
-        EventManager.OnSendEvent("UpdateProptrait", null);
+        EventManager.OnSendEvent(EventCode.UpdateProptrait_UI, null);
         
         //选择角色
-        string e_name="No9_menu_select_role";
         Dictionary<string, object> e_kv=new Dictionary<string, object>();
-        e_kv.Add("target",DBase.AllRoles[id].name);
-        UserAnalyticsSystem.Event(e_name, e_kv,false);
+        e_kv.Add(UserAnalyticsSystem.Property_target,DBase.AllRoles[id].name);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_SelectRole, e_kv,false);
         
         FunctionScript.PlaySAM(5);
     }
@@ -144,10 +142,9 @@ public static class GameDataChanger
         gd.baseInfo.unlockChars.Add(id);
         
         //解锁角色
-        string e_name="No9_menu_unlock_role";
         Dictionary<string, object> e_kv=new Dictionary<string, object>();
-        e_kv.Add("target",DBase.AllRoles[id].name);
-        UserAnalyticsSystem.Event(e_name, e_kv,false);
+        e_kv.Add(UserAnalyticsSystem.Property_target,DBase.AllRoles[id].name);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_UnlockRole, e_kv,false);
     }
     
 }

@@ -191,15 +191,15 @@ public class GameManager : Singleton<GameManager>
         
         //玩家最后活跃时间
         Dictionary<string, object> u_kv=new Dictionary<string, object>();
-        u_kv.Add("active_time",DateTime.UtcNow);
+        u_kv.Add(UserAnalyticsSystem.active_time,DateTime.UtcNow);
         UserAnalyticsSystem.UserSet(u_kv, true);
         //app版本
         Dictionary<string, object> u_kv1=new Dictionary<string, object>();
-        u_kv1.Add("app_version",gameConfig.versionID.Replace("_",""));
+        u_kv1.Add(UserAnalyticsSystem.Property_User_appversion,gameConfig.versionID.Replace("_",""));
         UserAnalyticsSystem.UserSet(u_kv1, true);
         //游戏名称
         Dictionary<string, object> u_kv2=new Dictionary<string, object>();
-        u_kv2.Add("game_name",gameConfig.gameName);
+        u_kv2.Add(UserAnalyticsSystem.Property_Game_Name,gameConfig.gameName);
         UserAnalyticsSystem.UserSet(u_kv2, true);
     }
 
@@ -263,17 +263,17 @@ public class GameManager : Singleton<GameManager>
             // With ads off or no config, the reward is granted straight away and the click is
             // still logged.
             finalAct?.Invoke();
-            UserAnalyticsSystem.Event("No9_battle_clickAD",adSource,false);
+            UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_click_button,adSource,false);
             return;
         }
         
         
-        UserAnalyticsSystem.Event("No9_battle_clickAD",adSource,false);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_click_button,adSource,false);
         AdBase.Instance.ShowRewardedAdVideo(()=>
         {
             //统计广告的观看数量
             Dictionary<string, object> u_kv=new Dictionary<string, object>();
-            u_kv.Add("total_ad_amount",1);
+            u_kv.Add(UserAnalyticsSystem.Property_User_adAmount,1);
             UserAnalyticsSystem.UserAdd(u_kv);
             
             finalAct?.Invoke();
@@ -303,10 +303,10 @@ public class GameManager : Singleton<GameManager>
         
         //总统计
         Dictionary<string, object> u_kv=new Dictionary<string, object>();
-        u_kv.Add("last_game_start_time",DateTime.UtcNow);
+        u_kv.Add(UserAnalyticsSystem.Property_User_laststarttime,DateTime.UtcNow);
         UserAnalyticsSystem.UserSet(u_kv,false);
         
-        UserAnalyticsSystem.Event("No9_login");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_login);
         
         
         
@@ -328,7 +328,7 @@ public class GameManager : Singleton<GameManager>
     private void OnApplicationQuit()
     {
         SaveLoadManager.SaveData();
-        UserAnalyticsSystem.Event("No9_logout");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_logout);
     }
 
     private void OnApplicationFocus(bool focusStatus)
@@ -346,7 +346,7 @@ public class GameManager : Singleton<GameManager>
             // Losing focus saves the game, so a forced quit while in the background loses only the
             // time since then.
             SaveLoadManager.SaveData();
-            UserAnalyticsSystem.Event("No9_logout");
+            UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_logout);
         }
         else
         {

@@ -114,10 +114,9 @@ public class LootBoxForm : UIBase
         levelUpBtn.gameObject.SetActive(gd.tData.isEnhancedBox);
         if (gd.tData.isEnhancedBox)
         {
-            var reason ="No9_battle_showAD";
             var values = new Dictionary<string, object>();
-            values.Add("reason", "升级宝箱");
-            UserAnalyticsSystem.Event(reason, values);
+            values.Add(UserAnalyticsSystem.Property_reason, "升级宝箱");
+            UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_showAD, values);
         }
 
         gd.tData.isEnhancedBox = !gd.tData.isEnhancedBox;
@@ -166,17 +165,16 @@ public class LootBoxForm : UIBase
         OnClose();
         GameDataChanger.ChangeGold(coinValue, "宝箱", false, true);
         Player.instance.lootCoins += coinValue;
-        var reason = "No9_battle_normalbox";
         var values = new Dictionary<string, object>();
-        values.Add("id", pickedWeapons[0].id);
+        values.Add(UserAnalyticsSystem.Property_id, pickedWeapons[0].id);
         // The level is looked up in the weapon table even when the pick is a passive, so passives
         // report 0 unless their id is also an owned weapon id.
-        values.Add("level",
+        values.Add(UserAnalyticsSystem.Property_level,
             Player.instance.equipedWeapon.ContainsKey(pickedWeapons[0].id)
                 ? Player.instance.equipedWeapon[pickedWeapons[0].id].level
                 : 0);
-        values.Add("coin", coinValue);
-        UserAnalyticsSystem.Event(reason, values);
+        values.Add(UserAnalyticsSystem.Property_coin, coinValue);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_NormalBox, values);
 
         // After an ad upgrade this also runs the extra equip and level-up actions added by the ad
         // reward.
@@ -221,23 +219,22 @@ public class LootBoxForm : UIBase
                     finalAct += () => { Player.instance.LevelUpPassive(wID); };
                 }
             }
-            var reason ="No9_battle_superbox";
             var values = new Dictionary<string, object>();
-            values.Add("id", pickedWeapons[1].id);
-            values.Add("level",
+            values.Add(UserAnalyticsSystem.Property_id, pickedWeapons[1].id);
+            values.Add(UserAnalyticsSystem.Property_level,
                 Player.instance.equipedWeapon.ContainsKey(pickedWeapons[1].id)
                     ? Player.instance.equipedWeapon[pickedWeapons[1].id].level
                     : 0);
-            values.Add("id2", pickedWeapons[2].id);
-            values.Add("level2",
+            values.Add(UserAnalyticsSystem.Property_id2, pickedWeapons[2].id);
+            values.Add(UserAnalyticsSystem.Property_level2,
                 Player.instance.equipedWeapon.ContainsKey(pickedWeapons[2].id)
                     ? Player.instance.equipedWeapon[pickedWeapons[2].id].level
                     : 0);
-            values.Add("coin", coinValue);
-            UserAnalyticsSystem.Event(reason, values);
+            values.Add(UserAnalyticsSystem.Property_coin, coinValue);
+            UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_SuperBox, values);
         };
         var values = new Dictionary<string, object>();
-        values.Add("reason", "升级宝箱");
+        values.Add(UserAnalyticsSystem.Property_reason, "升级宝箱");
         main.WatchAD(changeCoin,values);
     }
 

@@ -46,7 +46,7 @@ public class MapChooseForm : UIBase
     {
         base.OnOpen(userData);
 
-        UserAnalyticsSystem.Event("No9_menu_challenge_page");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_ChanllengePage);
         ShowAllMap();
 
         // Stops an earlier stagger before starting again when the form reopens.

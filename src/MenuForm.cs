@@ -26,8 +26,8 @@ public class MenuForm : UIBase
     {
         base.Init();
 
-        RegisterEvent("UpdateGold_UI");
-        RegisterEvent("UpdateProptrait");
+        RegisterEvent(EventCode.UpdateGold_UI);
+        RegisterEvent(EventCode.UpdateProptrait_UI);
 
         UpdateProtrait();
 
@@ -55,9 +55,9 @@ public class MenuForm : UIBase
         {
             Singleton<UImanager>.Instance.OpenUIForm(UIFormInfo.ADPopOutForm);
         }else{
-            if(!gd.baseInfo.impromptuEvents.ContainsKey("ADEvent"))
+            if(!gd.baseInfo.impromptuEvents.ContainsKey(Const.TEvent_ADEvent))
             {
-                GameManager.Instance.SetDeadLine("ADEvent", FunctionScript.GetCurrentTime().AddMinutes(DBase.SValue.adInterval));
+                GameManager.Instance.SetDeadLine(Const.TEvent_ADEvent, FunctionScript.GetCurrentTime().AddMinutes(DBase.SValue.adInterval));
             }
         }
     }
@@ -66,10 +66,10 @@ public class MenuForm : UIBase
     {
         base.Execute(eventcode, args);
 
-        if (eventcode == "UpdateGold_UI")
+        if (eventcode == EventCode.UpdateGold_UI)
         {
             UpdateMoney();
-        }else if(eventcode == "UpdateProptrait")
+        }else if(eventcode == EventCode.UpdateProptrait_UI)
         {
             UpdateProtrait();
         }

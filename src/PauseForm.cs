@@ -63,7 +63,7 @@ public class PauseForm : UIBase
     {
         GameManager.Instance.PauseGame(true, "暂停界面");
 
-        UserAnalyticsSystem.Event("No9_battle_suspend");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_BattleSuspend);
         base.OnOpen(userData);
 
         ShowCurrentWeapons();
@@ -135,7 +135,7 @@ public class PauseForm : UIBase
     public void OnClickGiveUpBtn()
     {
         GameManager.Instance.ChangeScene(false);
-        UserAnalyticsSystem.Event("No9_battle_return");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_BattleReturn);
     }
 
     /// <summary>
@@ -170,7 +170,7 @@ public class PauseForm : UIBase
     {
         base.OnClose(userData);
 
-        UserAnalyticsSystem.Event("No9_battle_continue");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_BattleContinue);
         
         GameManager.Instance.PauseGame(false, "暂停界面");
 

@@ -57,9 +57,7 @@ public class PlayerForm : UIBase
     public override void OnOpen(object userData)
     {
         base.OnOpen(userData);
-        var reason ="No9_menu_role_page";
-        Dictionary<string,object> values = null;
-        UserAnalyticsSystem.Event(reason, values);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_RolePage, null);
         UpdateCharPanel();
         // The first role is selected without animation because StartAllAnimCo plays the entry
         // animations in sequence.
@@ -89,18 +87,17 @@ public class PlayerForm : UIBase
         return charObj;
     }
 
-    private void OnChooseChar(SingleChar obj, bool isAnim = true)
+    private void OnChooseChar(SingleChar chosen, bool isAnim = true)
     {
         // The previous selection refreshes its state before the new one is marked.
         if (chooseChar != null)
             chooseChar.UpdateChooseStat();
-        chooseChar = obj;
+        chooseChar = chosen;
         chooseChar.UpdateChooseStat();
-        var reason = "No9_menu_click_role";
         var values = new Dictionary<string, object>();
-        // The role enum value is used directly as the key into AllRoles.
-        values.Add("target", DBase.AllRoles[(int)obj.myChar].name);
-        UserAnalyticsSystem.Event(reason, values);
+        // The role id is the key into AllRoles.
+        values.Add(UserAnalyticsSystem.Property_target, DBase.AllRoles[chosen.myChar].name);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_ClickRole, values);
         UpdateUnlockPanel();
         UpdateAttriPanel();
         if(!isAnim)
@@ -128,12 +125,12 @@ public class PlayerForm : UIBase
 
     private void UpdateAttriPanel()
     {
-        attriPack.ShowAttri(DBase.AllRoles[(int)chooseChar.myChar]);
+        attriPack.ShowAttri(DBase.AllRoles[chooseChar.myChar]);
     }
 
     private void UpdateUnlockPanel()
     {
-        var nowCharInfo = DBase.AllRoles[(int)chooseChar.myChar];
+        var nowCharInfo = DBase.AllRoles[chooseChar.myChar];
         protraitImg.sprite = ResourceManager.LoadFromResource<Sprite>(LoadedResourceType.Icon, nowCharInfo.name);
         charNameTxt.text = nowCharInfo.name;
         weaponTxt.text = DBase.AllWeapons[nowCharInfo.weaponID].name;
@@ -162,10 +159,9 @@ public class PlayerForm : UIBase
         else
         {
             adUnlockBtn.gameObject.SetActive_Check(true);
-            var reason = "No9_battle_showAD";
             var values = new Dictionary<string, object>();
-            values.Add("reason", "解锁角色");
-            UserAnalyticsSystem.Event(reason, values);
+            values.Add(UserAnalyticsSystem.Property_reason, "解锁角色");
+            UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_showAD, values);
         }
     }
 
@@ -178,7 +174,7 @@ public class PlayerForm : UIBase
 
     public void OnClickUnlockBtn()
     {
-        var nowCharInfo = DBase.AllRoles[(int)chooseChar.myChar];
+        var nowCharInfo = DBase.AllRoles[chooseChar.myChar];
         // Unlocking by coin also equips the role right away.
         if (gd.Money < nowCharInfo.unlock)
         {
@@ -205,7 +201,7 @@ public class PlayerForm : UIBase
             UpdateCharPanel();
         };
         var values = new Dictionary<string, object>();
-        values.Add("reason", "解锁角色");
+        values.Add(UserAnalyticsSystem.Property_reason, "解锁角色");
         main.WatchAD(changeSkin,values);
     }
 

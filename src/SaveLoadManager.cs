@@ -36,10 +36,9 @@ public static class SaveLoadManager
         // minutes.
         var elapsed = DateTime.UtcNow.Subtract(gd.tData.startTime);
         //统计每局游戏时间
-        string e_name="No9_single_playtime";
         Dictionary<string,object> e_kv=new Dictionary<string, object>();
-        e_kv.Add("amount",elapsed.TotalSeconds);
-        UserAnalyticsSystem.Event(e_name, e_kv,false);
+        e_kv.Add(UserAnalyticsSystem.Property_amount,elapsed.TotalSeconds);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_SinglePlayTime, e_kv,false);
         
         // Clamped at 0 so a start time in the future cannot lower the total.
         gd.baseInfo.totalTime +=Mathf.Max(0, (float) elapsed.TotalMinutes);
@@ -49,7 +48,7 @@ public static class SaveLoadManager
         
         //统计总游戏游玩时间
         Dictionary<string, object> u_kv=new Dictionary<string, object>();
-        u_kv.Add("total_play_time",gd.baseInfo.totalTime);
+        u_kv.Add(UserAnalyticsSystem.Property_User_playtime,gd.baseInfo.totalTime);
         UserAnalyticsSystem.UserSet(u_kv,false);
 
         savedData.baseInfo = gd.baseInfo;

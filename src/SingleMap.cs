@@ -46,8 +46,8 @@ public class SingleMap : MonoBehaviour
         // increment of 1.
         Singleton<GameManager>.Instance.ChangeScene(true);
         var dic = new Dictionary<string, object>();
-        dic.Add("No9_total_challenge_times", 1);
+        dic.Add(UserAnalyticsSystem.Property_User_Total_Chanllenge_Times, 1);
         UserAnalyticsSystem.UserAdd(dic);
-        UserAnalyticsSystem.Event("No9_menu_start_challenge");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_StartChanllenge);
     }
 }

@@ -106,10 +106,10 @@ public class SingleWeapon : MonoBehaviour
     public void OnClickChooseBtn()
     {
         Dictionary<string, object> data = new Dictionary<string, object>();
-        data.Add("id", mID);
-        data.Add("level", level);
-        data.Add("target", titleTxt.text);
-        UserAnalyticsSystem.Event("No9_battle_level_choice", data, false);
+        data.Add(UserAnalyticsSystem.Property_id, mID);
+        data.Add(UserAnalyticsSystem.Property_level, level);
+        data.Add(UserAnalyticsSystem.Property_target, titleTxt.text);
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_LevelChoise, data, false);
         onClickAct?.Invoke();
         onClickAct_Temp?.Invoke();
     }

@@ -19,7 +19,7 @@ public class TraitForm : UIBase
     public override void OnOpen(object userData)
     {
         base.OnOpen(userData);
-        UserAnalyticsSystem.Event("No9_menu_trait_page");
+        UserAnalyticsSystem.Event(UserAnalyticsSystem.Event_TraitPage);
         AllExtension.SetActive_Check(unlockVFX.gameObject, false);
         ShowAllTrait();
         // Stops the stagger left over from an earlier open before starting a new one.

@@ -84,7 +84,7 @@ public class UICheat : MonoBehaviour
     public void LevelUpPassive()
     {
         Player.instance.LevelUpPassive(int.Parse(levelUpPassiveInputField.text));
-        EventManager.OnSendEvent("OnGetEXP", null);
+        EventManager.OnSendEvent(EventCode.OnGetEXP, null);
     }
     public void SetTime()
     {
@@ -145,7 +145,7 @@ public class UICheat : MonoBehaviour
     {
         GameManager gm = GameManager.Instance;
         var jsonOb = new Dictionary<string, object>();
-        jsonOb.Add("reason", "作弊器");
+        jsonOb.Add(UserAnalyticsSystem.Property_reason, "作弊器");
         gm.WatchAD(null, jsonOb);
     }
     public void PrintGD()

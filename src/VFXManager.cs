@@ -22,7 +22,7 @@ public class VFXManager : MonoBase
         // Every VFXController sends itself back through this static hook, so only the last manager
         // to run Init receives them.
         VFXController.VFXCollect = CollectVFX;
-        RegisterEvent("ShowVfx");
+        RegisterEvent(EventCode.ShowVfx);
     }
     public VFXController CreateVFX(Transform parent, VFXName name)
     {
@@ -139,7 +139,7 @@ public class VFXManager : MonoBase
     }
     public override void Execute(string eventcode, object args)
     {
-        if(eventcode == "ShowVfx") {
+        if(eventcode == EventCode.ShowVfx) {
             var target = (VfxArgs)args;
             // A parent transform, if given, wins over the world position.
             if(target.parentTrans) {
