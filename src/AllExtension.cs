@@ -117,9 +117,9 @@ public static class AllExtension
         }
         for (int i = 0; i < count; i++)
         {
-            var random = UnityEngine.Random.Range(0, tempList.Count);
-            result.Add(tempList[random]);
-            tempList.RemoveAt(random);
+            var randomIndex = UnityEngine.Random.Range(0, tempList.Count);
+            result.Add(tempList[randomIndex]);
+            tempList.RemoveAt(randomIndex);
         }
         return result;
     }
@@ -244,9 +244,8 @@ public static class AllExtension
             return;
         }
         image.color = image.color.WithCol(a: startAlpha);
-        var temp = image.DOFade(endAlpha, duration).OnComplete
+        imgFadeTween[image] = image.DOFade(endAlpha, duration).OnComplete
         (() => completeAct?.Invoke());
-        imgFadeTween[image] = temp;
         
         
     }
@@ -277,15 +276,13 @@ public static class AllExtension
             return;
         }
         
-        var ori = originalScale;
         // Multiplies the current scale, so the tween starts from 1.5x whatever scale the image has
         // now, then settles on originalScale.
         origin.transform.localScale *= 1.5f; 
         origin.Fade(0.2f,1,buffHintDuration);
-        var temp= origin.transform.DOScale(ori, buffHintDuration)
+        imgScaleTween[origin] = origin.transform.DOScale(originalScale, buffHintDuration)
             .SetEase(Ease.OutCubic)
             .OnComplete(() => completeAct?.Invoke());
-        imgScaleTween[origin] = temp;
     }
     
     public static void BuffPunchHint(this Image origin,Vector2 originalScale, Action completeAct = null)
@@ -294,16 +291,14 @@ public static class AllExtension
         {
             return;
         }
-        var currenScale = originalScale;
-        var temp= origin.transform.DOPunchScale(Vector3.one * 0.25f, duration: 0.5f).OnComplete
+        imgScaleTween[origin] = origin.transform.DOPunchScale(Vector3.one * 0.25f, duration: 0.5f).OnComplete
             (() =>
             {
                 // The punch tween may end slightly off the starting scale, so the passed scale is
                 // restored explicitly.
-                origin.transform.localScale = currenScale;
+                origin.transform.localScale = originalScale;
                 completeAct?.Invoke();
             });
-        imgScaleTween[origin] = temp;
         
     }
     
@@ -399,17 +394,16 @@ public static class AllExtension
     {
         float currentTime = 0;
         var dir = (Vector2)(endPoint - startPoint);
-        var temp = new Vector3(dir.y, -dir.x, 0);
+        var perpendicular = new Vector3(dir.y, -dir.x, 0);
         // The control point sits at the midpoint, pushed perpendicular to the path by
         // offsetStrength times the path length.
-        Vector2 middlePoint = (startPoint + endPoint) / 2f + (temp) * offsetStrength;
+        Vector2 middlePoint = (startPoint + endPoint) / 2f + perpendicular * offsetStrength;
         // Time steps by frame, so the last sample is usually just short of amount 1; the target is
         // put on endPoint once the loop ends.
         while (currentTime <= moveTime)
         {
             var amount = currentTime / moveTime;
-            var pos = (Vector3)Bezier.GetV3Point(startPoint, middlePoint, endPoint, amount);
-            target.transform.position = pos;
+            target.transform.position = Bezier.GetV3Point(startPoint, middlePoint, endPoint, amount);
             var trangent = Bezier.BezierTrangent(startPoint, middlePoint, endPoint, amount);
             if (isAlignTodir)
             {
@@ -442,12 +436,11 @@ public static class AllExtension
             // The end is re-read each frame so the curve follows a moving target.
             var tempEndPoint = endTrans.position + offset;
             var dir = (Vector2)(tempEndPoint - startPoint);
-            var temp = new Vector3(dir.y, -dir.x, 0);
+            var perpendicular = new Vector3(dir.y, -dir.x, 0);
             // The midpoint, like the end point, includes the offset.
-            Vector2 middlePoint = (startPoint + tempEndPoint) / 2f + (temp) * offsetStrength;
+            Vector2 middlePoint = (startPoint + tempEndPoint) / 2f + perpendicular * offsetStrength;
             var amount = currentTime / moveTime;
-            var pos = (Vector3)Bezier.GetV3Point(startPoint, middlePoint, tempEndPoint, amount);
-            target.transform.position = pos;
+            target.transform.position = Bezier.GetV3Point(startPoint, middlePoint, tempEndPoint, amount);
             var trangent = Bezier.BezierTrangent(startPoint, middlePoint, tempEndPoint, amount);
             if (isAlignTodir)
             {

@@ -59,25 +59,25 @@ public class AttributePack : MonoBehaviour
 
     private void ShowBattleAttri(RoleInfo info)
     {
-        DataModifier baseModi = Singleton<GameManager>.Instance.gd.tData.modifer;
-        DataModifier passiveModi = Singleton<GameManager>.Instance.gd.modifier;
+        DataModifier tempModi = Singleton<GameManager>.Instance.gd.tData.modifer;
+        DataModifier staticModi = Singleton<GameManager>.Instance.gd.modifier;
 
         healthTxt.text = ( (1 + FunctionScript.GetMaxHealthRatio()) * info.baseHP).ToString();
-        dmgRatioTxt.text = "+" + (baseModi.dmgRatio + passiveModi.dmgRatio).ToPercentage();
-        hpRecover.text = (info.HPRec + baseModi.recover + passiveModi.recover).ToString();
-        defenseTxt.text = (baseModi.def + passiveModi.def).ToString();
+        dmgRatioTxt.text = "+" + (tempModi.dmgRatio + staticModi.dmgRatio).ToPercentage();
+        hpRecover.text = (info.HPRec + tempModi.recover + staticModi.recover).ToString();
+        defenseTxt.text = (tempModi.def + staticModi.def).ToString();
         spdTxt.text = Mathf.RoundToInt(Const.baseMS * 10 * FunctionScript.GetMS()).ToString();
 
-        projectileNumTxt.text = string.Format("+{0}", (baseModi.projectNum + passiveModi.projectNum));
-        projectileSpdTxt.text = "+" + (baseModi.projectileSpdRatio + passiveModi.projectileSpdRatio).ToPercentage();
-        projectileDurationTxt.text = "+" + (baseModi.projectileDurRatio + passiveModi.projectileDurRatio).ToPercentage();
+        projectileNumTxt.text = string.Format("+{0}", (tempModi.projectNum + staticModi.projectNum));
+        projectileSpdTxt.text = "+" + (tempModi.projectileSpdRatio + staticModi.projectileSpdRatio).ToPercentage();
+        projectileDurationTxt.text = "+" + (tempModi.projectileDurRatio + staticModi.projectileDurRatio).ToPercentage();
 
-        atkAreaTxt.text = "+" + (baseModi.rangeRatio + passiveModi.rangeRatio).ToPercentage();
+        atkAreaTxt.text = "+" + (tempModi.rangeRatio + staticModi.rangeRatio).ToPercentage();
 
-        cdRTxt.text = "+" + (baseModi.cdrRatio + passiveModi.cdrRatio).ToPercentage();
-        pickRangeTxt.text = "+" + (baseModi.pickRangeRatio + passiveModi.pickRangeRatio).ToPercentage();
-        coinRatioTxt.text = "+" + (baseModi.coinRatio + passiveModi.coinRatio).ToPercentage();
-        expRatioTxt.text = "+" + (baseModi.expRatio + passiveModi.expRatio).ToPercentage();
+        cdRTxt.text = "+" + (tempModi.cdrRatio + staticModi.cdrRatio).ToPercentage();
+        pickRangeTxt.text = "+" + (tempModi.pickRangeRatio + staticModi.pickRangeRatio).ToPercentage();
+        coinRatioTxt.text = "+" + (tempModi.coinRatio + staticModi.coinRatio).ToPercentage();
+        expRatioTxt.text = "+" + (tempModi.expRatio + staticModi.expRatio).ToPercentage();
     }
 
     public void ResetAttributeAnim()

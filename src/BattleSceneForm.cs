@@ -127,12 +127,12 @@ public class BattleSceneForm : UIBase
         }
         else
         {
-            Transform go = Instantiate(tempalte, contentParent).transform;
-            go.gameObject.name = $"Arrow{index}";
-            arrowPool.Add(go);
+            Transform arrow = Instantiate(tempalte, contentParent).transform;
+            arrow.gameObject.name = $"Arrow{index}";
+            arrowPool.Add(arrow);
 
-            go.gameObject.SetActive(true);
-            return go;
+            arrow.gameObject.SetActive(true);
+            return arrow;
         }
     }
 
@@ -164,8 +164,7 @@ public class BattleSceneForm : UIBase
 
     public void OnClickHelpBtn()
     {
-        var tutorial = FindObjectOfType<InGameTutorial>();
-        tutorial.OpenWindow();
+        FindObjectOfType<InGameTutorial>().OpenWindow();
     }
 
 }

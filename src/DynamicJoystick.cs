@@ -16,7 +16,7 @@ public class DynamicJoystick : Joystick {
 
     protected override void Start()
     {
-        backGroundOriginalPos = (Vector2)background.transform.localPosition;
+        backGroundOriginalPos = background.transform.localPosition;
         // Sending the inspector value through the setter turns a negative one positive.
         MoveThreshold = moveThreshold;
         base.Start();

@@ -67,16 +67,16 @@ public static class EventManager
             return;
         }
 
-        var events = registedEvents[code];
+        var listeners = registedEvents[code];
 
         // The code is dropped only when its last listener is the one removed.
-        if (events.Count == 1 && events[0] == mono)
+        if (listeners.Count == 1 && listeners[0] == mono)
         {
             registedEvents.Remove(code);
         }
         else
         {
-            events.Remove(mono);
+            listeners.Remove(mono);
         }
     }
 

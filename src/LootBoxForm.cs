@@ -37,9 +37,9 @@ public class LootBoxForm : UIBase
             else
             {
                 // An unowned weapon shows the base weapon entry and is marked as new.
-                var nowLevelInfo = DBase.AllWeapons[weaponIndex];
-                titleTxt.text = nowLevelInfo.name;
-                effectTxt.text = nowLevelInfo.des;
+                var weaponInfo = DBase.AllWeapons[weaponIndex];
+                titleTxt.text = weaponInfo.name;
+                effectTxt.text = weaponInfo.des;
                 levelTxt.text = "新";
             }
 

@@ -67,14 +67,14 @@ public class MapChooseForm : UIBase
     void ShowAllMap()
     {
         // Anims are reset before each reopen so the stagger plays from the start.
-        var trm = GetMap(0);
-        trm.ResetAnim();
-        trm.SetUnlockMap();
+        var firstMap = GetMap(0);
+        firstMap.ResetAnim();
+        firstMap.SetUnlockMap();
         for (int i=1;i<=4;i++)
         {
-            var t = GetMap(i);
-            t.ResetAnim();
-            t.SetLockMap();
+            var map = GetMap(i);
+            map.ResetAnim();
+            map.SetLockMap();
         }
 
     }

@@ -46,16 +46,16 @@ public class PauseForm : UIBase
             // The frame is rebuilt from the cloned object, and its icon is found by the child name
             // "Icon".
             var go = Instantiate(weaponTemplate.parentGO, contentParent);
-            var t = new WeaponFrame
+            var frame = new WeaponFrame
             {
                 parentGO = go,
                 iconImg = go.transform.Find("Icon").GetComponent<Image>()
             };
             go.name = $"Frame{index}";
-            itemPool.Add(t);
+            itemPool.Add(frame);
             go.SetActive(true);
 
-            return t;
+            return frame;
         }
     }
 
@@ -117,14 +117,13 @@ public class PauseForm : UIBase
 
     public void OnJoyStickBtn()
     {
-        bool isOn = !PlayerPrefsManager.GetJoyStick();
-        isOn = !isOn;
-        PlayerPrefsManager.SetJoyStick(!isOn);
-        Singleton<GameManager>.Instance.gd.tData.JoyStickOn = !isOn;
+        bool wasOn = PlayerPrefsManager.GetJoyStick();
+        PlayerPrefsManager.SetJoyStick(!wasOn);
+        Singleton<GameManager>.Instance.gd.tData.JoyStickOn = !wasOn;
 
         FunctionScript.PlaySAM(1);
 
-        joystickIconImg.sprite = isOn ? iconSprites[5] : iconSprites[4];
+        joystickIconImg.sprite = wasOn ? iconSprites[5] : iconSprites[4];
     }
 
     public void OnClickCheat()
@@ -146,14 +145,14 @@ public class PauseForm : UIBase
         int i = 0;
         foreach (var key in Player.instance.equipedWeapon.Keys)
         {
-            var a = GetWeapon(i);
-            a.iconImg.sprite = ResourceManager.LoadFromResource<Sprite>(LoadedResourceType.WeaponIcon, DBase.AllWeapons[key].name);
+            var frame = GetWeapon(i);
+            frame.iconImg.sprite = ResourceManager.LoadFromResource<Sprite>(LoadedResourceType.WeaponIcon, DBase.AllWeapons[key].name);
             i++;
         }
         foreach (var key in Player.instance.equipedPassive.Keys)
         {
-            var a = GetWeapon(i);
-            a.iconImg.sprite =
+            var frame = GetWeapon(i);
+            frame.iconImg.sprite =
             ResourceManager.LoadFromResource<Sprite>(LoadedResourceType.WeaponIcon, DBase.AllPassiveByType[key][0].name);
             i++;
         }

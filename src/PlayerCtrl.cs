@@ -24,14 +24,14 @@ public class PlayerCtrl : MonoBehaviour
         var dir = new Vector2(x, y);        // 移动的向量
         // Movement is all or nothing: any stick input moves at full speed, which also sets the
         // animation speed.
-        var m = dir == Vector2.zero ? 0 : 1;     //动画
+        var moveFactor = dir == Vector2.zero ? 0 : 1;     //动画
         //删掉此句代码，可以关闭自动朝向
-        if (m > 0)
+        if (moveFactor > 0)
         {
             moveV = dir.normalized;
         }
-        anim.speed = m;
-        transform.Translate(moveV * m * FunctionScript.GetMS() * Time.deltaTime);
+        anim.speed = moveFactor;
+        transform.Translate(moveV * moveFactor * FunctionScript.GetMS() * Time.deltaTime);
         
         //图像朝向
         Facing(x);

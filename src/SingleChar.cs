@@ -19,14 +19,14 @@ public class SingleChar : MonoBehaviour
     /// is picked.
     /// </summary>
     private bool isChosen => myChar == Singleton<GameManager>.Instance.gd.baseInfo.currentUseChar;
-    public void ShowChar(int charName)
+    public void ShowChar(int roleId)
     {
-        // A charName of 0 marks an empty slot: the button is disabled and no data is looked up.
-        if (charName != 0)
+        // A roleId of 0 marks an empty slot: the button is disabled and no data is looked up.
+        if (roleId != 0)
         {
             checkImg.enabled = btn.interactable = protraitImg.enabled = true;
-            myChar = charName;
-            RoleInfo roleInfo = DBase.AllRoles[charName];
+            myChar = roleId;
+            RoleInfo roleInfo = DBase.AllRoles[roleId];
             UpdateChooseStat();
             protraitImg.sprite = ResourceManager.LoadFromResource<Sprite>(LoadedResourceType.Icon, roleInfo.name);
         }

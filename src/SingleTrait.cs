@@ -74,11 +74,11 @@ public class SingleTrait : MonoBehaviour
     }
 
 
-    void SetBtn(bool maxLevel)
+    void SetBtn(bool isMaxLevel)
     {
-        maxLvlHint.gameObject.SetActive_Check(maxLevel);
-        levelUpBtn.gameObject.SetActive_Check(!maxLevel);
-        if (maxLevel)
+        maxLvlHint.gameObject.SetActive_Check(isMaxLevel);
+        levelUpBtn.gameObject.SetActive_Check(!isMaxLevel);
+        if (isMaxLevel)
         {
             return;
         }

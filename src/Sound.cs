@@ -138,7 +138,7 @@ public class Sound : Singleton<Sound>
             {
                 //如果正在播放，把原来的音量降低，再播放
                 m_bgMusic.DOKill();
-                var t = m_bgMusic.DOFade(0, 2).OnComplete(() =>
+                m_bgMusic.DOFade(0, 2).OnComplete(() =>
                 {
                     var oldClip = m_bgMusic.clip;
                     StopBgMusic();

@@ -53,11 +53,11 @@ public class TraitForm : UIBase
         }
         else
         {
-            SingleTrait weapon = Instantiate(traitTemplate, contentParent);
-            weapon.gameObject.name = "Trait" + index;
-            itemPool.Add(weapon);
-            weapon.gameObject.SetActive(true);
-            return weapon;
+            SingleTrait trait = Instantiate(traitTemplate, contentParent);
+            trait.gameObject.name = "Trait" + index;
+            itemPool.Add(trait);
+            trait.gameObject.SetActive(true);
+            return trait;
         }
     }
     #endregion

@@ -186,8 +186,7 @@ public class TutorialManager : Singleton<TutorialManager> {
         if(Singleton<GameManager>.Instance.gameConfig.isTutorial == false)
             return;
         Debug.Log(string.Format("<color=cyan>开始新手教程第{0}步</color>", currentStep));
-        TutorialStep tmpStep = currentTutorialSteps[currentStep];
-        StartCoroutine(ExcuteStepCo(tmpStep));
+        StartCoroutine(ExcuteStepCo(currentTutorialSteps[currentStep]));
     }
     IEnumerator ExcuteStepCo(TutorialStep step) {
         // Stops a fade left over from the previous step before the alpha is reset to 0.

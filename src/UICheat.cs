@@ -122,21 +122,21 @@ public class UICheat : MonoBehaviour
     public void FastfawardAllEventMin()
     {
         string str = "";
-        int time = int.Parse(aheadMin.text);
+        int minutes = int.Parse(aheadMin.text);
         // The loop works over a copy so that SetStr or the trigger-time change cannot alter the
         // dictionary while it is being enumerated.
-        var skillsCopy = new Dictionary<string, FixTimeEvent>();
-        foreach(var skillkv in gd.baseInfo.impromptuEvents)//skillkv.key -> eventstr
-            skillsCopy.Add(skillkv.Key, skillkv.Value);
-        foreach(var skillkv in skillsCopy)//skillkv.key -> eventstr
+        var eventsCopy = new Dictionary<string, FixTimeEvent>();
+        foreach(var eventKv in gd.baseInfo.impromptuEvents)//eventKv.key -> eventstr
+            eventsCopy.Add(eventKv.Key, eventKv.Value);
+        foreach(var eventKv in eventsCopy)//eventKv.key -> eventstr
         {
             //执行
-            var tmpEvent = gd.baseInfo.impromptuEvents[skillkv.Key];
+            var tmpEvent = gd.baseInfo.impromptuEvents[eventKv.Key];
             // Subtracting minutes moves the trigger earlier; for example, 30 turns 12:40 into
             // 12:10.
-            tmpEvent.dl_TriggerTime = tmpEvent.dl_TriggerTime.Subtract(new TimeSpan(0, time,0));
+            tmpEvent.dl_TriggerTime = tmpEvent.dl_TriggerTime.Subtract(new TimeSpan(0, minutes,0));
             tmpEvent.SetStr();
-            str += "即兴事件" + skillkv.Key + "的触发时间改为" + tmpEvent.dl_TriggerTime_Str + '\n';
+            str += "即兴事件" + eventKv.Key + "的触发时间改为" + tmpEvent.dl_TriggerTime_Str + '\n';
         }
         Debug.Log(str);
     }

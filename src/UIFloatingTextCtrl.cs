@@ -32,8 +32,7 @@ public class UIFloatingTextCtrl : UIBase
     {
         base.OnOpen(userData);
         // userData must be a NumberAndPosArgs; any other type makes the cast throw.
-        NumberAndPosArgs args = (NumberAndPosArgs)userData;
-        ShowNum(args);
+        ShowNum((NumberAndPosArgs)userData);
     }
     void ShowNum(NumberAndPosArgs data)
     {
@@ -76,9 +75,9 @@ public class UIFloatingTextCtrl : UIBase
             var txtObj = GameObject.Instantiate(templateTxt.gameObject, transform);
             txtObj.gameObject.SetActive_Check(true);
             txtObj.name = "FloatingTxt";
-            var comp = txtObj.GetComponent<SingleFloatingText>();
-            comp.onCollectAct = CollectTxt;
-            return comp;
+            var floatingText = txtObj.GetComponent<SingleFloatingText>();
+            floatingText.onCollectAct = CollectTxt;
+            return floatingText;
         }
         else
             return txtPool.Dequeue();

@@ -140,13 +140,13 @@ public class VFXManager : MonoBase
     public override void Execute(string eventcode, object args)
     {
         if(eventcode == EventCode.ShowVfx) {
-            var target = (VfxArgs)args;
+            var vfxArgs = (VfxArgs)args;
             // A parent transform, if given, wins over the world position.
-            if(target.parentTrans) {
-                CreateVFX(target.parentTrans, target.vfxName);
+            if(vfxArgs.parentTrans) {
+                CreateVFX(vfxArgs.parentTrans, vfxArgs.vfxName);
             }
             else {
-                CreateVFX(target.pos, target.vfxName);
+                CreateVFX(vfxArgs.pos, vfxArgs.vfxName);
             }
         }
     }

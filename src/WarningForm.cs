@@ -12,7 +12,6 @@ public class WarningForm : UIBase
         base.OnOpen(userData);
 
         // userData must be a string.
-        string content = (string)userData;
-        mainContent.text = content;
+        mainContent.text = (string)userData;
     }
 }
