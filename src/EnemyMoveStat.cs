@@ -9,7 +9,7 @@ public class EnemyMoveStat : EnemyStatBase
 
     public override void OnUpdate(Enemy en, Player player)
     {
-        // Outside Gaming the enemy is held still instead of keeping its last velocity.
+        // Outside a battle the enemy is held still instead of keeping its last velocity.
         if (Singleton<GameManager>.Instance.gameStat == GameStat.Battle)
         {
             dir = (player.transform.position - en.transform.position).normalized;

@@ -194,13 +194,13 @@ public class GameManager : Singleton<GameManager>
         u_kv.Add(UserAnalyticsSystem.active_time,DateTime.UtcNow);
         UserAnalyticsSystem.UserSet(u_kv, true);
         //app版本
-        Dictionary<string, object> u_kv1=new Dictionary<string, object>();
-        u_kv1.Add(UserAnalyticsSystem.Property_User_appversion,gameConfig.versionID.Replace("_",""));
-        UserAnalyticsSystem.UserSet(u_kv1, true);
+        Dictionary<string, object> u_kvVersion=new Dictionary<string, object>();
+        u_kvVersion.Add(UserAnalyticsSystem.Property_User_appversion,gameConfig.versionID.Replace("_",""));
+        UserAnalyticsSystem.UserSet(u_kvVersion, true);
         //游戏名称
-        Dictionary<string, object> u_kv2=new Dictionary<string, object>();
-        u_kv2.Add(UserAnalyticsSystem.Property_Game_Name,gameConfig.gameName);
-        UserAnalyticsSystem.UserSet(u_kv2, true);
+        Dictionary<string, object> u_kvName=new Dictionary<string, object>();
+        u_kvName.Add(UserAnalyticsSystem.Property_Game_Name,gameConfig.gameName);
+        UserAnalyticsSystem.UserSet(u_kvName, true);
     }
 
     private void UponLoadInGameScene()
